@@ -17,7 +17,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> updaters = new List<MonoBehaviour>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-        private static bool loaded;
+        internal static bool loaded;
         internal static int building;
         private static int tick;
 
@@ -26,6 +26,10 @@ namespace UnityEngine
         public static event Action Resetting;
 
         public static int frameCount { get; private set; }
+
+        /// <summary>Exceptions thrown by scripts: logged and kept, and the loop goes on, as in
+        /// Unity.</summary>
+        public static readonly List<Exception> errors = new List<Exception>();
 
         private sealed class InvokeCall
         {
@@ -44,6 +48,7 @@ namespace UnityEngine
             invokes.Clear();
             pendingStarts.Clear();
             updaters.Clear();
+            errors.Clear();
             loaded = false;
             Time.time = 0f;
             frameCount = 0;
@@ -218,9 +223,15 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
+                LogException(e.InnerException);
+                return null;
             }
+        }
+
+        public static void LogException(Exception e)
+        {
+            errors.Add(e);
+            Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
@@ -238,7 +249,17 @@ namespace UnityEngine
 
         private static void Resume(Coroutine c)
         {
-            if (!c.routine.MoveNext())
+            bool more;
+            try
+            {
+                more = c.routine.MoveNext();
+            }
+            catch (Exception e)
+            {
+                LogException(e);
+                more = false;
+            }
+            if (!more)
             {
                 c.done = true;
                 coroutines.Remove(c);

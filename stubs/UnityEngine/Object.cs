@@ -51,6 +51,7 @@ namespace UnityEngine
             var map = new Dictionary<Object, Object>();
             Engine.building++;
             GameObject clone = CloneTree(source, null, map);
+            clone.name = source.name + "(Clone)";
             foreach (Object o in map.Values)
             {
                 if (o is MonoBehaviour mb) RemapFields(mb, map);
@@ -179,7 +180,7 @@ namespace UnityEngine
             var c = (T)Activator.CreateInstance(typeof(T), true);
             c.gameObject = this;
             components.Add(c);
-            if (c is MonoBehaviour mb && activeInHierarchy) Engine.Enable(mb);
+            if (c is MonoBehaviour mb && activeInHierarchy && Engine.loaded) Engine.Enable(mb);
             return c;
         }
 
