@@ -124,6 +124,17 @@ public static class Player
         EventDelegate.Execute(input.onChange);
     }
 
+    private static bool Hidden(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            UIWidget w = t.GetComponent<UIWidget>();
+            UIPanel p = t.GetComponent<UIPanel>();
+            if (w != null && w.alpha <= 0f || p != null && p.alpha <= 0f) return true;
+        }
+        return false;
+    }
+
     /// <summary>What a player would see: every active label's text and active sprite's name, by
     /// object path.</summary>
     public static string Screen(string under = "")
@@ -132,7 +143,7 @@ public static class Player
         foreach (UIWidget w in UnityEngine.Object.FindObjectsOfType<UIWidget>(false))
         {
             string path = SceneKit.PathOf(w.transform);
-            if (w.alpha <= 0f || !path.Contains(under)) continue;
+            if (Hidden(w.transform) || !path.Contains(under)) continue;
             string shown = w is UILabel label ? label.text : w is UISprite sprite ? "[" + sprite.spriteName + "]" : null;
             if (!string.IsNullOrEmpty(shown) && shown != "[]") text.AppendLine(path + ": " + shown.Replace("\n", "\\n"));
         }

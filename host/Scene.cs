@@ -34,6 +34,7 @@ public static class Scene
         BuildSplash(ui);
 
         Set(gm, "adFlag", true);
+        Set(gm, "showAdTime", 30f);
         Set(gm, "dialog", dialog);
         Set(gm, "bgm", bgm);
         Set(gm, "se", se);
@@ -123,6 +124,7 @@ public static class Scene
         Set(gm, "timeItemLine", Add<UISprite>("timeItemLine", timer.transform));
         Set(gm, "movieBtn", Button("movieCure", timer.transform, dialog.ShowMovieCureConfirm, false).gameObject);
         Set(gm, "movieBtnMessage", Label("movieCureMessage", timer.transform, "看动画回复沙漏").gameObject);
+        Get<GameObject>(gm, "movieBtnMessage").SetActive(false);
         var infinity = Obj("timerFrameInfinity", top.transform, false);
         Label("infinity", infinity.transform, "∞");
         Set(gm, "timerFrameInfinity", infinity);
