@@ -571,7 +571,15 @@ public static class Scene
         Move(d, "clearBonus", "gaugeSP", "pointLB", "timerLB", "itemLB", "clearLB", "plusPtTrans", "plusTimerTrans", "plusItemTrans");
         Move(d, "retry", "retryLB");
         Move(d, "getItem", "getItemLB");
-        Label("text", Get<GameObject>(d, "noPoint").transform, "点数不足。");
+        string[][] texts = {
+            new[] { "friend", "说明：点击朋友查看档案和结局。" }, new[] { "room", "说明：点击聊天室开始聊天。" },
+            new[] { "chatclose_top", "说明：上方是信仰和悔改的平衡，下方是情绪。" }, new[] { "chatclose_bottom", "说明：点击下方打开选项。" },
+            new[] { "chatclose_bottom_wait", "说明：等待回复时可以使用沙漏。" }, new[] { "chatopen", "说明：选择一个回答。" },
+            new[] { "shoppaid_top", "说明：购买点数和道具。" }, new[] { "shoppaid_bottom", "说明：可以恢复购买。" },
+            new[] { "shopfree", "说明：用点数兑换道具。" }, new[] { "mypage", "说明：设置和游戏记录。" },
+            new[] { "noPoint", "点数不足。" }, new[] { "credit", "制作人员" }, new[] { "mail", "发送咨询邮件吗？" },
+            new[] { "terms", "使用条款" }, new[] { "deal", "特定商业交易法" } };
+        foreach (string[] t in texts) Label("text", Get<GameObject>(d, t[0]).transform, t[1]);
         Label("text", Get<GameObject>(d, "tutorialend").transform, "教程结束了。");
         Label("text", Get<GameObject>(d, "endDialog").transform, "所有的结局都看完了。");
         Label("text", Get<GameObject>(d, "gameClear").transform, "游戏通关！");

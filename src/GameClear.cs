@@ -35,8 +35,7 @@ public class GameClear : MonoBehaviour {
 
 		clearFont.MakePixelPerfect ();
 
-		// The format string has no placeholders, so the numbers given here are never shown.
-		resultLB.text = string.Format("最后的收信 :            ", Mathf.RoundToInt(balance*100), Mathf.RoundToInt((1-balance)*100), Mathf.RoundToInt(mental*100), continuecount);
+		resultLB.text = string.Format("最后的收信 : {0}% {1}% {2}% {3}            ", Mathf.RoundToInt(balance*100), Mathf.RoundToInt((1-balance)*100), Mathf.RoundToInt(mental*100), continuecount);
 		
 	}
 }

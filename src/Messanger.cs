@@ -2130,20 +2130,21 @@ public class Messanger : MonoBehaviour
 	}
 
 	/// <summary>
-	/// end is the ending index. Ending 0 uses music 1 and ending 3 uses music 0. Endings 1 and 2
-	/// use an image key and music end + 2, matching progressType.
+	/// end is the ending index. Ending 0 uses music 2 and ending 3 uses music 1, as their
+	/// progressType does. Endings 1 and 2 use an image key and music end + 2, matching
+	/// progressType.
 	/// </summary>
 	public void RePlayEnding(int chara, int end)
 	{
 		if (end == 0)
 		{
 			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.SetEndingText(chara, endingDatas[chara].messageDataArray[end].message, null);
-			SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(1);
+			SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(2);
 		}
 		else if (end == 3)
 		{
 			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.SetEndingText(chara, endingDatas[chara].messageDataArray[end].message, null);
-			SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(0);
+			SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(1);
 		}
 		else
 		{

@@ -32,6 +32,19 @@ public sealed class Game
         return new Game(save).Do("wait 5", "tap Splash.OnConfirmSplash", "wait 2");
     }
 
+    /// <summary>In the open chat of the room, answers each choice in turn and waits until the
+    /// reply has come and is typed out.</summary>
+    public Game Answer(int room, params int[] choices)
+    {
+        foreach (int choice in choices)
+        {
+            Do("press Keyboard/openBtn", "wait 1", "press choiceButons/grid/" + choice, "wait 8");
+            for (int i = 0; i < 400 && (gm.charaWaitsFlag[room] || gm.messanger.sendFlag); i++) Do("wait 1");
+            Do("wait 1");
+        }
+        return this;
+    }
+
     public static T Get<T>(object target, string field) { return SceneKit.Get<T>(target, field); }
 
     public static GameObject Find(string path) { return SceneKit.Find(path); }
