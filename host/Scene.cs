@@ -42,7 +42,7 @@ public static class Scene
         Set(gm, "messangerInit", init);
         Set(gm, "tapPartcle", Add<ParticleSystem>("TapParticle", gmObj.transform));
         Set(gm, "timeColor", new Color(1f, 0.3f, 0.3f));
-        Set(gm, "charaNames", names);
+        Set(gm, "charaNames", names.Concat(new[] { "神" }).ToArray());
         Set(gm, "keysyo_men", new[] { "君", "哥", "先生", "同学", "君" });
         Set(gm, "keysyo_woman", new[] { "酱", "姐", "小姐", "同学", "酱" });
         Set(gm, "charaWaitsFlag", new bool[5]);
@@ -331,7 +331,7 @@ public static class Scene
         Set(init, "pointFrame", Obj("pointFrame", keyboard));
         Set(m, "chatPtLB", Label("chatPoint", Get<GameObject>(init, "pointFrame").transform));
         Set(m, "addPtLB", Label("addPoint", Get<GameObject>(init, "pointFrame").transform, "+10pt"));
-        Set(m, "choiceMode", Obj("choiceMode", keyboard));
+
         Set(m, "waitMode", Obj("waitMode", keyboard, false));
         var waits = Obj("waitButtons", keyboard, false);
         Set(m, "waitButtons", waits);
@@ -345,7 +345,9 @@ public static class Scene
         Set(m, "cureItemLB", Label("cureItem", cure.transform));
         var buttons = Obj("choiceButons", keyboard);
         Set(m, "choiceButons", buttons);
-        var grid = Add<UIGrid>("grid", buttons.transform);
+        var choices = Obj("choiceMode", buttons.transform);
+        Set(m, "choiceMode", choices);
+        var grid = Add<UIGrid>("grid", choices.transform);
         Set(m, "choiceBtnGrid", grid);
         Set(m, "choiceLBs", Enumerable.Range(0, 3).Select(i => Label("label", Button(i.ToString(), grid.transform, m.OnChoice).transform)).ToArray());
         var hint = Button("hint", keyboard, m.OnHint, false);
@@ -355,7 +357,7 @@ public static class Scene
         Set(m, "movieBtn", Button("redoMovie", keyboard, m.RedoMovie, false).gameObject);
         Set(m, "continueMovie", Button("continueMovie", keyboard, null));
 
-        var initChoices = Obj("initChoiceMode", keyboard, false);
+        var initChoices = Obj("initChoiceMode", buttons.transform, false);
         Set(init, "choiceMode", initChoices);
         var initButtons = Enumerable.Range(0, 5).Select(i => Button(i.ToString(), initChoices.transform, init.OnChoice, i < 3).gameObject).ToArray();
         Set(init, "choiceBtns", initButtons);

@@ -78,7 +78,7 @@ public class MessangerInit : MonoBehaviour {
 	private UILabel[] choiceLBs;
 
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		// A stored 0, which is also the value when the key was never saved, means the long item
 		// conversation has not been shown yet.
 		initItemFlag = PlayerPrefs.GetInt("PlayerPrefsInitItemFlag") == 0;

@@ -81,9 +81,7 @@ public class MyPage : MonoBehaviour {
 	}
 
 	public void SetPlayLog(){
-		// Only the first four arguments are used by the format; the continue and retry counts are
-		// ignored.
-		logLB.text = string.Format ("{0}%\n{1}%\n{2}%\n{3}次           ", GameManager.Instance.loginDay, GameManager.Instance.timeItemUse, GameManager.Instance.hintItemUse, GameManager.Instance.friendCount, GameManager.Instance.continueCount, GameManager.Instance.retryCount);
+		logLB.text = string.Format ("{0}日\n{1}次\n{2}次\n{3}/5\n{4}次\n{5}次           ", GameManager.Instance.loginDay, GameManager.Instance.timeItemUse, GameManager.Instance.hintItemUse, GameManager.Instance.friendCount, GameManager.Instance.continueCount, GameManager.Instance.retryCount);
 	}
 
 	// Use this for initialization

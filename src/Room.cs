@@ -73,7 +73,8 @@ public class Room : MonoBehaviour {
 		// refresh the promoted app.
 		if (godEndFlag && !godColumn.gameObject.activeSelf) {
 			Debug.Log ("RoomEnding");
-			godColumn.setText("{0}日\n{1}次\n{2}次\n{3}/5\n{4}次\n{5}次      ");
+			GameManager gm = SingletonMonoBehaviourFast<GameManager>.Instance;
+			godColumn.setText(string.Format("{0}日\n{1}次\n{2}次\n{3}/5\n{4}次\n{5}次      ", gm.loginDay, gm.timeItemUse, gm.hintItemUse, gm.friendCount, gm.continueCount, gm.retryCount));
 			godColumn.gameObject.SetActive(true);
 			roomTable.Reposition();
 		} else {

@@ -12,7 +12,7 @@ public class ChatTests
     [Fact]
     public void AChoiceMovesTheGaugesAndTheReplyTypesOutAfterTheWait()
     {
-        var game = InChat(Game.AfterTutorial(2)).Do("press choiceButons/grid/0", "wait 4");
+        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 4");
         Assert.Contains("MessageM(Clone)/message: 相信，神一直在看着我们。", game.Screen());
         Assert.Contains("lValue: 60 %\\n(+10 %)", game.Screen());
         Assert.Equal(new[] { 0, 1 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
@@ -31,8 +31,8 @@ public class ChatTests
     [Fact]
     public void AReplyToAClosedRoomBecomesANotificationWithABadge()
     {
-        var game = InChat(Game.AfterTutorial(2)).Do("press choiceButons/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
-            "press choiceButons/grid/1", "wait 8", "press Header/chatBack", "wait 1", "tap Messanger.OnFriend", "wait 30");
+        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
+            "press choiceMode/grid/1", "wait 8", "press Header/chatBack", "wait 1", "tap Messanger.OnFriend", "wait 30");
         RoomListColumn column = Game.Get<RoomListColumn[]>(game.gm.messanger.room, "columns")[2];
         Assert.Equal("3", Game.Get<UILabel>(column, "roomBadgeLB").text);
         Assert.Equal("3", Game.Find("tabBadge/tabBadgeCount").GetComponent<UILabel>().text);
@@ -51,7 +51,7 @@ public class ChatTests
     {
         var game = Game.AfterTutorial(2);
         PlayerPrefsX.SetFloatArray("PlayerPrefsCBalances", 0.5f, 0.5f, 0.95f, 0.5f, 0.5f);
-        game = InChat(game.Restart()).Do("press choiceButons/grid/0", "wait 10");
+        game = InChat(game.Restart()).Do("press choiceMode/grid/0", "wait 10");
         Assert.Equal(1f, PlayerPrefsX.GetFloatArray("PlayerPrefsCBalances")[2]);
         Assert.Equal("100 %\n(+10 %)", Game.Find("stateLBFrame/lValue").GetComponent<UILabel>().text);
     }
@@ -76,8 +76,8 @@ public class ChatTests
     [Fact]
     public void TimeItemsShortenTheWaitUntilTheReplyComes()
     {
-        var game = InChat(Game.AfterTutorial(2)).Do("press choiceButons/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
-            "press choiceButons/grid/1", "wait 8", "press Keyboard/openBtn", "wait 1");
+        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
+            "press choiceMode/grid/1", "wait 8", "press Keyboard/openBtn", "wait 1");
         Assert.Contains("waitButtons/wait: 00:29", game.Screen());
         int wait = game.gm.charaWaits[2];
         game.Do("tap Messanger.OnShortTime");
@@ -94,8 +94,8 @@ public class ChatTests
     [Fact]
     public void TheHistoryIsRebuiltAfterARestartAndTheWaitGoesOn()
     {
-        var game = InChat(Game.AfterTutorial(2)).Do("press choiceButons/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
-            "press choiceButons/grid/1", "wait 8");
+        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
+            "press choiceMode/grid/1", "wait 8");
         game = InChat(game.Restart());
         string chat = game.Screen("room2");
         Assert.Contains("MessageM(Clone)/message: 你是不是被骗了？", chat);

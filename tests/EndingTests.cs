@@ -16,9 +16,9 @@ public class EndingTests
     {
         var game = InChat().Answer(2, 0, 0, 0, 0, 0);
         Assert.Contains("grid/1/label: 你的信仰我支持。", game.Screen());
-        Assert.False(Game.Find("choiceButons/grid/0").activeSelf);
+        Assert.False(Game.Find("choiceMode/grid/0").activeSelf);
 
-        game.Do("press Keyboard/openBtn", "wait 1", "press choiceButons/grid/1", "wait 10");
+        game.Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/1", "wait 10");
         Assert.Equal(new[] { 0, 100, 0, 0 }, PlayerPrefsX.GetIntArray("PlayerPrefsEndingAnLock2"));
         Assert.True(Game.Find("2/endBtns/1/new").activeSelf);
         Assert.Equal("100", Game.Find("2/endBtns/incoming").GetComponent<UILabel>().text);
@@ -36,7 +36,7 @@ public class EndingTests
     public void AChoiceWithMentalMinusOneEndsBadAtOnceAndOffersToContinue()
     {
         var game = InChat().Answer(2, 0);
-        game.Do("press Keyboard/openBtn", "wait 1", "press choiceButons/grid/2", "wait 12");
+        game.Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 12");
         Assert.Equal(new[] { 0, 0, 0, 100 }, PlayerPrefsX.GetIntArray("PlayerPrefsEndingAnLock2"));
         Assert.Equal("endBadBGM", Music(game));
         game.Do("wait 30");
@@ -45,12 +45,12 @@ public class EndingTests
 
         int points = game.gm.myPoint;
         game.gm.myPoint = 40;
-        game.Do("press choiceButons/grid/1", "press pContinueConfirm/yes");
+        game.Do("press choiceMode/grid/1", "press pContinueConfirm/yes");
         Assert.Contains("pContinueFailed/text: 点数不足。", game.Screen());
         Assert.Equal(new[] { 0, 1, 9 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
 
         game.gm.myPoint = points;
-        game.Do("tap DialogManager.HideDialog", "press Keyboard/openBtn", "wait 1", "press choiceButons/grid/1", "press pContinueConfirm/yes");
+        game.Do("tap DialogManager.HideDialog", "press Keyboard/openBtn", "wait 1", "press choiceMode/grid/1", "press pContinueConfirm/yes");
         Assert.Contains("pContinueComp/text: 可以继续了。", game.Screen());
         Assert.Equal(points - 50, game.gm.myPoint);
         Assert.Equal(new[] { 0, 1 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
@@ -62,7 +62,7 @@ public class EndingTests
     public void MentalFallingToZeroEndsWithTheLastEnding()
     {
         var game = InChat().Answer(2, 2, 0, 2);
-        game.Do("press Keyboard/openBtn", "wait 1", "press choiceButons/grid/2", "wait 60");
+        game.Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 60");
         Assert.Equal(100, PlayerPrefsX.GetIntArray("PlayerPrefsEndingAnLock2")[3]);
         Assert.Contains("MessageF(Clone)/message: 够了。", game.Screen("room2"));
     }
@@ -70,7 +70,7 @@ public class EndingTests
     [Fact]
     public void ARetryIsRefusedWhileAMessageIsSending()
     {
-        var game = InChat().Do("press Keyboard/openBtn", "wait 1", "press choiceButons/grid/0", "tap GameManager.ShowRetry 2", "press rConfirm/yes");
+        var game = InChat().Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/0", "tap GameManager.ShowRetry 2", "press rConfirm/yes");
         Assert.True(Game.Find("retry/rFailed").activeSelf);
         Assert.Equal(new[] { 0, 1 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
 

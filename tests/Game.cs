@@ -38,7 +38,7 @@ public sealed class Game
     {
         foreach (int choice in choices)
         {
-            Do("press Keyboard/openBtn", "wait 1", "press choiceButons/grid/" + choice, "wait 8");
+            Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/" + choice, "wait 8");
             for (int i = 0; i < 400 && (gm.charaWaitsFlag[room] || gm.messanger.sendFlag); i++) Do("wait 1");
             Do("wait 1");
         }
