@@ -44,7 +44,7 @@ public class ShopTests
     [Fact]
     public void AnUnpaidPurchaseGrantsNothing()
     {
-        var game = InShop().Do("tap Shop.OnNonFree", "press points/0", "press goods/3", "press paidBottomBtns/restore");
+        var game = InShop().Do("tap Shop.OnNonFree", "press points/0", "press goods/3", "tap PurcharseManager.Restore");
         Assert.Equal(300, game.gm.myPoint);
         Assert.False(game.gm.nonConsumeItem[3]);
         Assert.True(game.gm.adFlag);
