@@ -496,7 +496,6 @@ public static class Scene
             Set(d, part, go);
             return go.transform;
         }
-        var profile = Get<GameObject>(d, "profile").transform;
         Button("talk", Part("profile", "talkBtns"), d.HideDialog);
         Button("yes", Part("profile", "releaseBtns"), gm.OnCharacterAnLock);
         Button("reset", Part("profile", "resetBtns"), gm.ShowRetry);

@@ -78,7 +78,7 @@ namespace NendUnityPlugin.AD.Native
 
             public void Activate(GameObject gameObject, GameObject advertisingExplicitly)
             {
-                if (AdClicked == null) Debug.Log("[ad] native ad shown");
+                Debug.Log("[ad] native ad shown");
             }
         }
     }
