@@ -229,7 +229,9 @@ public static class Scene
         god.gameObject.SetActive(false);
         Set(room, "godColumn", god);
         Set(room, "movieBtn", Add<UISprite>("godMovie", god.transform, false).gameObject);
-        Set(room, "prColumn", Label("PR", Obj("100", table.transform).transform, "PR").transform.parent.gameObject);
+        var pr = Obj("100", table.transform);
+        Label("PR", pr.transform, "PR");
+        Set(room, "prColumn", pr);
         var promo = Obj("101", table.transform);
         var app = promo.AddComponent<TelvovoApp>();
         Set(app, "appName", Enumerable.Range(0, 5).Select(i => "推荐应用" + i).ToArray());
@@ -426,8 +428,7 @@ public static class Scene
         Set(m, "okBtn", Button("ok", change, m.OnSubmit));
         foreach (string field in new[] { "firstInput", "lastInput" })
         {
-            var input = Add<UIInput>(field, change);
-            input.label = Label("label", input.transform);
+            var input = Input(field, change);
             EventDelegate.Add(input.onChange, m.OnConfirm);
             Set(m, field, input);
         }
@@ -507,15 +508,17 @@ public static class Scene
         Part("redo", "redoFailed", "现在没有可以重选的回答。");
         Part("redo", "redoFailed2", "动画播放失败。");
         Part("redo", "redoComp", "可以重新选择了。");
-        Button("yes", Part("pContinue", "pContinueConfirm", "用50pt继续吗？"), gm.PointContinue);
-        Part("pContinue", "pContinueFailed", "点数不足。");
-        Part("pContinue", "pContinueComp", "可以继续了。");
-        Button("watch", Part("mContinue", "mContinueConfirm", "看动画继续吗？"), gm.MovieContinue);
-        Part("mContinue", "mContinueFailed", "动画播放失败。");
-        Part("mContinue", "mContinueComp", "可以继续了。");
-        Button("watch", Part("movieCure", "movieCureConfirm", "看动画回复沙漏吗？"), gm.PlayMovieCure);
-        Part("movieCure", "movieCureFailed", "动画播放失败。");
-        Part("movieCure", "movieCureComp", "沙漏全回复了。");
+        // Continue and refill dialogs: a confirmation with its button, a failure and a completion.
+        var flows = new (string content, string button, string confirm, EventDelegate.Callback onConfirm, string failed, string comp)[] {
+            ("pContinue", "yes", "用50pt继续吗？", gm.PointContinue, "点数不足。", "可以继续了。"),
+            ("mContinue", "watch", "看动画继续吗？", gm.MovieContinue, "动画播放失败。", "可以继续了。"),
+            ("movieCure", "watch", "看动画回复沙漏吗？", gm.PlayMovieCure, "动画播放失败。", "沙漏全回复了。") };
+        foreach (var f in flows)
+        {
+            Button(f.button, Part(f.content, f.content + "Confirm", f.confirm), f.onConfirm);
+            Part(f.content, f.content + "Failed", f.failed);
+            Part(f.content, f.content + "Comp", f.comp);
+        }
         Button("watch", Part("movieItem", "movieItemConfirm", "看动画得到道具吗？"), gm.PlayMovieGod);
         var select = Part("movieItem", "movieItemSelect", "选择想要的道具。");
         for (int i = 0; i < 3; i++) Button(i.ToString(), select, () => gm.GetMovieItemEnd(UIButton.current.name));
@@ -611,8 +614,7 @@ public static class Scene
         Set(change, "femaleBtn", Button("female", dialog.transform, change.OnFeMale));
         foreach (string field in new[] { "firstInput", "lastInput" })
         {
-            var input = Add<UIInput>(field, page.transform);
-            input.label = Label("label", input.transform);
+            var input = Input(field, page.transform);
             EventDelegate.Add(input.onChange, change.OnConfirm);
             Set(change, field, input);
         }
