@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -47,6 +46,7 @@ public static class Player
                     Console.Write(Screen(rest));
                     break;
                 case "quit":
+                    Engine.Pause(true);
                     Engine.Quit();
                     return false;
                 default:
@@ -54,56 +54,55 @@ public static class Player
                     break;
             }
         }
-        catch (Exception e) when (!(e is TargetInvocationException))
+        catch (Exception e)
         {
             Console.WriteLine("! " + e.Message);
         }
         return true;
     }
 
-    /// <summary>Presses a button wired to the public handler of the scene's one component of
-    /// that type; the button is the object at the path arg, or one named arg. A handler with a
-    /// parameter gets arg converted to its type.</summary>
+    /// <summary>Presses an active, enabled button whose onClick list calls that handler: the one
+    /// at the path arg, or named arg, when given. OnPress (arg true or false) and OnDragOut (arg
+    /// the object dragged out of) are the touch messages that the widget kit sends to a pressable
+    /// button's object holding a component of that type.</summary>
     public static void Tap(string target, string arg)
     {
         string[] parts = target.Split('.');
-        MonoBehaviour component = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Name == parts[0])
-            ?? throw new ArgumentException("no component " + parts[0]);
-        MethodInfo[] methods = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .Where(m => m.Name == parts[1]).ToArray();
-        MethodInfo method = methods.FirstOrDefault(m => m.GetParameters().Length == (arg == null ? 0 : 1))
-            ?? methods.FirstOrDefault(m => m.GetParameters().Length == 0)
-            ?? throw new ArgumentException("no method " + target);
-        GameObject button = arg == null ? null : SceneKit.Find(arg);
-        bool temporary = button == null;
-        if (temporary) button = new GameObject(arg ?? parts[1]);
-        UIButton.current = button.GetComponent<UIButton>() ?? button.AddComponent<UIButton>();
-        Input.touching = true;
-        ParameterInfo[] parameters = method.GetParameters();
-        object[] args = parameters.Length == 0 ? null : new[] { Convert.ChangeType(arg, parameters[0].ParameterType, CultureInfo.InvariantCulture) };
-        try
+        if (parts.Length == 2 && (parts[1] == "OnPress" || parts[1] == "OnDragOut"))
         {
-            method.Invoke(component, args);
+            MonoBehaviour held = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(false)
+                .FirstOrDefault(c => c.GetType().Name == parts[0] && Pressable(c.GetComponent<UIButton>()))
+                ?? throw new ArgumentException("no " + parts[0] + " on a button that can be pressed now");
+            object value = parts[1] == "OnPress" ? (object)bool.Parse(arg ?? "true") : SceneKit.Find(arg ?? held.name) ?? throw new ArgumentException("no object " + arg);
+            Input.touching = true;
+            held.gameObject.SendMessage(parts[1], value);
+            return;
         }
-        catch (TargetInvocationException e)
-        {
-            Engine.LogException(e.InnerException);
-        }
-        finally
-        {
-            if (temporary) UnityEngine.Object.DestroyImmediate(button);
-        }
+        UIButton button = UnityEngine.Object.FindObjectsOfType<UIButton>(false).FirstOrDefault(b => Pressable(b)
+                && b.onClick.Any(d => d.ToString() == target) && (arg == null || b.name == arg || SceneKit.PathOf(b.transform).EndsWith("/" + arg)))
+            ?? throw new ArgumentException("no button calling " + target + (arg == null ? "" : " at " + arg) + " can be pressed now");
+        Click(button);
     }
 
     /// <summary>Presses a real button through its onClick list.</summary>
     public static void Press(string path)
     {
         UIButton button = SceneKit.Find(path)?.GetComponent<UIButton>() ?? throw new ArgumentException("no button " + path);
-        if (!button.isEnabled || !button.gameObject.activeInHierarchy)
+        if (!Pressable(button))
         {
             Console.WriteLine("! " + path + " can't be pressed now");
             return;
         }
+        Click(button);
+    }
+
+    private static bool Pressable(UIButton button)
+    {
+        return button != null && button.isEnabled && button.gameObject.activeInHierarchy;
+    }
+
+    private static void Click(UIButton button)
+    {
         UIButton.current = button;
         Input.touching = true;
         try

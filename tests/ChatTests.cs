@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -92,19 +93,22 @@ public class ChatTests
     }
 
     [Fact]
-    public void TheHistoryIsRebuiltAfterARestartAndTheWaitGoesOn()
+    public void TheHistoryIsRebuiltAfterARestartAndTheWaitGoesOnLessTheTimeAway()
     {
         var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
-            "press choiceMode/grid/1", "wait 8");
-        game = InChat(game.Restart());
+            "press choiceMode/grid/1", "wait 8", "quit");
+        int wait = game.gm.charaWaits[2];
+        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-10).ToString());
+        PlayerPrefs.Save();
+        game = InChat(new Game(game.save).Do("wait 5", "tap Splash.OnConfirmSplash", "wait 2"));
         string chat = game.Screen("room2");
         Assert.Contains("MessageM(Clone)/message: 你是不是被骗了？", chat);
         Assert.Contains("MessageF(Clone)/message: 他们说只要相信就会得救。", chat);
         Assert.DoesNotContain("我没有被骗！", chat);
         Assert.True(game.gm.charaWaitsFlag[2]);
-        Assert.Contains("waitButtons/wait: 00:2", game.Screen());
+        Assert.InRange(game.gm.charaWaits[2], wait - 15, wait - 12);
 
-        game.Do("wait 30");
+        game.Do("wait 20");
         Assert.Contains("MessageF(Clone)/message: 我没有被骗！", game.Screen("room2"));
     }
 }

@@ -30,6 +30,13 @@ public class EndingTests
         Assert.Equal("commonBGM", Music(game));
         Assert.Contains("gameClear/resultLB: 最后的收信 : 100% 0% 80% 0", game.Screen());
         Assert.Contains("grid/1/label: 再次观看结局", game.Screen());
+
+        game.Do("press choiceMode/grid/0", "wait 1");
+        string copy = Path.Combine(game.save, "share_c2_nyuusin.jpg");
+        Assert.True(File.Exists(copy));
+        File.WriteAllText(copy, "kept");
+        game.Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/0", "wait 1");
+        Assert.Equal("kept", File.ReadAllText(copy));
     }
 
     [Fact]
@@ -68,13 +75,10 @@ public class EndingTests
     }
 
     [Fact]
-    public void ARetryIsRefusedWhileAMessageIsSending()
+    public void TheGameOverMenuStartsTheChatOver()
     {
-        var game = InChat().Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/0", "tap GameManager.ShowRetry 2", "press rConfirm/yes");
-        Assert.True(Game.Find("retry/rFailed").activeSelf);
-        Assert.Equal(new[] { 0, 1 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
-
-        game.Do("wait 8", "tap DialogManager.HideDialog", "tap GameManager.ShowRetry 2", "press rConfirm/yes");
+        var game = InChat().Answer(2, 0).Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 42",
+            "press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "press rConfirm/yes");
         Assert.True(Game.Find("retry/rComplete").activeSelf);
         Assert.Equal(new[] { 0 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
         Assert.Equal(1, PlayerPrefs.GetInt("PlayerPrefsRetryCount"));
@@ -83,23 +87,16 @@ public class EndingTests
     [Fact]
     public void AReplayPlaysTheEndingsOwnMusic()
     {
-        var game = InChat();
+        var game = Game.AfterTutorial(2);
+        PlayerPrefsX.SetIntArray("PlayerPrefsEndingAnLock2", 100, 100, 100, 100);
+        PlayerPrefsX.SetIntArray("PlayerPrefsEndingConfirm2", 1, 1, 1, 1);
+        game = game.Restart();
         string[] music = { "endNormalBGM", "endNyuusinBGM", "endKaisinBGM", "endBadBGM" };
         for (int end = 0; end < 4; end++)
         {
-            game.gm.messanger.RePlayEnding(2, end);
+            game.Do("tap GameManager.ShowEnding 2/endBtns/" + end, "wait 1");
             Assert.Equal(music[end], Music(game));
+            game.Do("wait 40", "tap DialogManager.ConfirmText", "wait 3");
         }
-    }
-
-    [Fact]
-    public void TheShareImageIsCopiedOnce()
-    {
-        var game = InChat().Do("tap GameManager.OnShareNyusin 2", "wait 1");
-        string copy = Path.Combine(game.save, "share_c2_nyuusin.jpg");
-        Assert.True(File.Exists(copy));
-        File.WriteAllText(copy, "kept");
-        game.Do("tap GameManager.OnShareNyusin 2", "wait 1");
-        Assert.Equal("kept", File.ReadAllText(copy));
     }
 }

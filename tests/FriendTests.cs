@@ -49,12 +49,19 @@ public class FriendTests
         Assert.Equal(400, game.gm.myPoint);
     }
 
+    /// <summary>From the room list, answers in room 2 with a roll that brings the god room, and
+    /// goes back to the list where its column shows.</summary>
+    static Game GodRoom(Game game)
+    {
+        game.Do("tap Messanger.ShowChat 2", "wait 2");
+        UnityEngine.Random.InitState(11);
+        return game.Answer(2, 0).Do("press Header/chatBack", "wait 2");
+    }
+
     [Fact]
     public void TheGodRoomGivesAnItemForAMovieAndTalksLongOnlyOnce()
     {
-        var game = Game.AfterTutorial(2).Do("tap Messanger.OnTalk", "tap Messanger.ShowChat 2", "wait 2",
-            "tap Room.ShowMovieGodRoom", "press Header/chatBack", "wait 2");
-        Assert.Contains("replyBanner/replayName: 神发来了", game.Screen());
+        var game = GodRoom(Game.AfterTutorial(2).Do("tap Messanger.OnTalk"));
         Assert.True(Game.Find("roomTable/-1000").activeSelf);
 
         game.Do("press roomTable/-1000/god", "press movieItemConfirm/watch", "wait 5", "press movieItemSelect/0");
@@ -64,10 +71,10 @@ public class FriendTests
         Assert.Contains("initChat/Scroll/room0/MessageF(Clone)/message: 你好，我是神。", game.Screen());
         Assert.Equal(1, PlayerPrefs.GetInt("PlayerPrefsInitItemFlag"));
 
-        game.Do("tap MessangerInit.EndItemMessanger", "tap Messanger.ShowChat 2", "wait 1", "tap Room.ShowMovieGodRoom",
-            "press Header/chatBack", "wait 61");
+        game = GodRoom(game.Do("tap MessangerInit.EndItemMessanger", "wait 1")).Do("wait 61");
         Assert.False(Game.Find("roomTable/-1000").activeSelf);
-        game.Do("tap MessangerInit.ShowMovieItemMessages", "wait 10");
+        game = GodRoom(game).Do("press roomTable/-1000/god", "press movieItemConfirm/watch", "wait 5", "press movieItemSelect/0",
+            "press movieItemGet/ok", "wait 10");
         Assert.Contains("initChat/Scroll/room0/MessageF(Clone)/message: 又见面了。", game.Screen());
     }
 

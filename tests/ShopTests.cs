@@ -44,9 +44,12 @@ public class ShopTests
     [Fact]
     public void AnUnpaidPurchaseGrantsNothing()
     {
-        var game = InShop().Do("tap Shop.OnNonFree", "press points/0", "press goods/3", "tap PurcharseManager.Restore");
+        var game = InShop().Do("tap Shop.OnNonFree", "press points/0", "press goods/3",
+            "tap PurcharseManager.giveItem god_consume04", "tap GameManager.ConfirmNonConsumeItem 2", "tap GameManager.AddPoint 1000", "quit");
         Assert.Equal(300, game.gm.myPoint);
+        Assert.Equal(300, PlayerPrefs.GetInt("PlayerPrefsMyPoint", 300));
         Assert.False(game.gm.nonConsumeItem[3]);
+        Assert.False(game.gm.nonConsumeItem[2]);
         Assert.True(game.gm.adFlag);
         Assert.False(Game.Find("Dialog/loading").activeSelf);
     }

@@ -42,11 +42,10 @@ public class TimeAndAdTests
     [Fact]
     public void TheRedoMovieNeedsAPendingWait()
     {
-        var game = Game.AfterTutorial(2).Do("tap Messanger.OnTalk", "tap Messanger.ShowChat 2", "wait 2", "tap Messanger.RedoMovie",
-            "press redoConfirm/watch");
+        var game = Waiting().Do("press Keyboard/redoMovie", "wait 40", "press redoConfirm/watch");
         Assert.Contains("redoFailed/text: 现在没有可以重选的回答。", game.Screen());
 
-        game = Waiting().Do("tap Messanger.RedoMovie", "press redoConfirm/watch", "wait 4");
+        game = Waiting().Do("press Keyboard/redoMovie", "press redoConfirm/watch", "wait 4");
         Assert.Contains("redoComp/text: 可以重新选择了。", game.Screen());
         Assert.False(game.gm.charaWaitsFlag[2]);
         Assert.Equal(new[] { 0, 1 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
