@@ -164,9 +164,8 @@ public static class Scene
         var table = Add<UITable>("friendTable", view.transform);
         Set(friend, "friendTable", table);
         Set(friend, "friendCountLB", Label("friendCount", tab));
-        var clear = Obj("0", table.transform, false);
-        Button("endingImage", clear.transform, friend.showEndingImage);
-        Set(friend, "clearSP", clear);
+        Set(friend, "clearSP", Obj("0", table.transform, false));
+        Button("endingImage", tab, friend.showEndingImage);
         var columns = new FriendListColumn[5];
         for (int c = 0; c < 5; c++)
         {
@@ -237,6 +236,7 @@ public static class Scene
         Set(app, "appName", Enumerable.Range(0, 5).Select(i => "推荐应用" + i).ToArray());
         Set(app, "appDiscript", Enumerable.Range(0, 5).Select(i => "推荐应用" + i + "的介绍。").ToArray());
         Fill(app);
+        EventDelegate.Add(promo.AddComponent<UIButton>().onClick, () => gm.OpenAPPURL(app.appNum));
         Set(room, "seecapp", app);
         Set(room, "telvovoColumn", promo);
 
@@ -352,12 +352,12 @@ public static class Scene
         var grid = Add<UIGrid>("grid", choices.transform);
         Set(m, "choiceBtnGrid", grid);
         Set(m, "choiceLBs", Enumerable.Range(0, 3).Select(i => Label("label", Button(i.ToString(), grid.transform, m.OnChoice).transform)).ToArray());
+        Set(m, "continueMovie", grid.transform.GetChild(0).GetComponent<UIButton>());
         var hint = Button("hint", keyboard, m.OnHint, false);
         Set(m, "cHintBtn", hint.gameObject);
         Set(m, "cHintCountLB", Label("hintCount", hint.transform));
         Set(m, "skipBtn", Button("skip", keyboard, m.SkipWriting, false).gameObject);
         Set(m, "movieBtn", Button("redoMovie", keyboard, m.RedoMovie, false).gameObject);
-        Set(m, "continueMovie", Button("continueMovie", keyboard, null));
 
         var initChoices = Obj("initChoiceMode", buttons.transform, false);
         Set(init, "choiceMode", initChoices);
@@ -385,6 +385,7 @@ public static class Scene
     static void BuildMyPage(Messanger m, DialogManager dialog, GameManager gm, Transform tab)
     {
         var page = tab.gameObject.AddComponent<MyPage>();
+        Set(page, "max", 6);
         var setting = Obj("Setting", tab).transform;
         Set(m, "SettingTrans", setting);
         Set(m, "myName_setting", Label("myName", setting));
@@ -394,7 +395,7 @@ public static class Scene
         EventDelegate.Add(Get<UISprite>(page, "lizeSP").gameObject.AddComponent<UIButton>().onClick, page.OnPush);
         EventDelegate.Add(Get<UISprite>(page, "soundSP").gameObject.AddComponent<UIButton>().onClick, page.OnSound);
         Set(page, "logLB", Label("playLog", setting));
-        var apps = Obj("apps", setting).transform;
+        var apps = Obj("banners", setting).transform;
         foreach (string side in new[] { "left", "center", "right" })
         {
             var sprite = Add<UISprite>(side, apps);
@@ -504,10 +505,12 @@ public static class Scene
         Button("yes", Part("retry", "rConfirm"), gm.ShowRetryComplete);
         Part("retry", "rComplete", "可以从头开始了。");
         Part("retry", "rFailed", "正在发送消息，无法从头开始。");
-        Button("watch", Part("redo", "redoConfirm", "看动画重选回答吗？"), gm.PlayRedoMovie);
+        var redoConfirm = Part("redo", "redoConfirm", "看动画重选回答吗？");
+        Button("watch", redoConfirm, gm.PlayRedoMovie);
+        Button("no", redoConfirm, d.HideDialog);
         Part("redo", "redoFailed", "现在没有可以重选的回答。");
         Part("redo", "redoFailed2", "动画播放失败。");
-        Part("redo", "redoComp", "可以重新选择了。");
+        Button("ok", Part("redo", "redoComp", "可以重新选择了。"), gm.CompRedoMovie);
         // Continue and refill dialogs: a confirmation with its button, a failure and a completion.
         var flows = new (string content, string button, string confirm, EventDelegate.Callback onConfirm, string failed, string comp)[] {
             ("pContinue", "yes", "用50pt继续吗？", gm.PointContinue, "点数不足。", "可以继续了。"),
@@ -515,11 +518,15 @@ public static class Scene
             ("movieCure", "watch", "看动画回复沙漏吗？", gm.PlayMovieCure, "动画播放失败。", "沙漏全回复了。") };
         foreach (var f in flows)
         {
-            Button(f.button, Part(f.content, f.content + "Confirm", f.confirm), f.onConfirm);
+            var confirm = Part(f.content, f.content + "Confirm", f.confirm);
+            Button(f.button, confirm, f.onConfirm);
+            Button("no", confirm, d.HideDialog);
             Part(f.content, f.content + "Failed", f.failed);
             Part(f.content, f.content + "Comp", f.comp);
         }
-        Button("watch", Part("movieItem", "movieItemConfirm", "看动画得到道具吗？"), gm.PlayMovieGod);
+        var itemConfirm = Part("movieItem", "movieItemConfirm", "看动画得到道具吗？");
+        Button("watch", itemConfirm, gm.PlayMovieGod);
+        Button("no", itemConfirm, d.HideDialog);
         var select = Part("movieItem", "movieItemSelect", "选择想要的道具。");
         for (int i = 0; i < 3; i++) Button(i.ToString(), select, () => gm.GetMovieItemEnd(UIButton.current.name));
         var got = Part("movieItem", "movieItemGet");
@@ -527,6 +534,7 @@ public static class Scene
         EventDelegate.Add(Button("ok", got, d.HideDialog).onClick, init.ShowMovieItemMessages);
         Part("movieItem", "movieItemFailed", "动画播放失败。");
         Button("send", Get<GameObject>(d, "mail").transform, gm.sendMail);
+        Button("cancel", Get<GameObject>(d, "mail").transform, d.HideDialog);
         Button("save", Get<GameObject>(d, "changeConfirm").transform, m.OnSave);
         Button("cancel", Get<GameObject>(d, "changeConfirm").transform, m.OnSaveCancel);
         Button("ok", Get<GameObject>(d, "tutorialend").transform, d.HideDialog);
@@ -547,15 +555,18 @@ public static class Scene
         Set(buy, "confirmUI", confirmUI);
         Button("buy", confirmUI.transform, buy.OnBuy);
         Button("back", confirmUI.transform, buy.OnBack);
-        Set(buy, "failedUI", Obj("failedUI", buy.transform, false));
-        Fill(buy);
+        Set(buy, "itemNameLB", Label("itemNameLB", countUI.transform));
+        Set(buy, "mathLB", Label("mathLB", countUI.transform));
+        Set(buy, "confLB", Label("confLB", confirmUI.transform));
+        var failed = Obj("failedUI", buy.transform, false);
+        Label("text", failed.transform, "点数不足。");
+        Set(buy, "failedUI", failed);
 
         Set(d, "cleartxt", new[] { "通关奖励\n（普通结局）", "通关奖励\n（入教结局）", "通关奖励\n（悔改结局）" });
         Set(d, "getItemTxt", new[] { "得到了神谕键×1。", "得到了沙漏全回复×1。", "得到了100pt。" });
         var endingImage = Obj("endingImage", root, false);
         Set(d, "endingImage", endingImage);
         Set(d, "endSP", Add<UISprite>("endSP", endingImage.transform));
-        EventDelegate.Add(endingImage.AddComponent<UIButton>().onClick, d.ConfirmText);
         Set(d, "endingLB", Label("endingText", root));
         Get<UILabel>(d, "endingLB").gameObject.SetActive(false);
         Set(d, "skipBtn", Button("endingSkip", root, d.ConfirmText, false).gameObject);
@@ -568,6 +579,7 @@ public static class Scene
         Move(d, "profile", "profSP", "profNameSP", "profKanaSP", "profLB");
         Move(d, "releaseBtns", "valueLB");
         Move(d, "image", "imageSP");
+        EventDelegate.Add(Get<UISprite>(d, "imageSP").gameObject.AddComponent<UIButton>().onClick, d.HideDialog);
         Move(d, "reset1", "reset1LB");
         Move(d, "reset2", "reset2LB");
         Move(d, "detail", "detailSP", "detailNameLB", "detailLB");

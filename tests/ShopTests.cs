@@ -12,9 +12,9 @@ public class ShopTests
     public void APointItemIsBoughtOnlyWithEnoughPoints()
     {
         var game = InShop().Do("press free/0", "press countUI/plus", "press countUI/plus");
-        Assert.Contains("buyItem/mathLB: 3个\\n需要点数90pt", game.Screen());
+        Assert.Contains("countUI/mathLB: 3个\\n需要点数90pt", game.Screen());
         game.Do("press countUI/ok");
-        Assert.Contains("buyItem/confLB: 神谕键 3个\\n消费点数90pt", game.Screen());
+        Assert.Contains("confirmUI/confLB: 神谕键 3个\\n消费点数90pt", game.Screen());
         game.Do("press confirmUI/buy", "wait 1");
         Assert.Equal(210, game.gm.myPoint);
         Assert.Equal(8, game.gm.hintItem);
@@ -26,7 +26,8 @@ public class ShopTests
         Assert.Equal("残り  4つ", Game.Find("free/2/limit").GetComponent<UILabel>().text);
 
         game.Do("press free/1", "press countUI/ok", "press confirmUI/buy");
-        Assert.True(Game.Find("buyItem/failedUI").activeSelf);
+        Assert.Contains("buyItem/failedUI/text: 点数不足。", game.Screen());
+        Assert.DoesNotContain("confLB", game.Screen());
         Assert.Equal(0, game.gm.timeItemCure);
     }
 

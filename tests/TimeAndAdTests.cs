@@ -50,6 +50,8 @@ public class TimeAndAdTests
         Assert.False(game.gm.charaWaitsFlag[2]);
         Assert.Equal(new[] { 0, 1 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
         Assert.Equal(new[] { 0 }, PlayerPrefsX.GetIntArray("PlayerPrefsChoicesNums2"));
+        game.Do("press redoComp/ok", "wait 1");
+        Assert.False(Game.Find("dialogFrame/redo").activeSelf);
     }
 
     [Fact]
