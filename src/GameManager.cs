@@ -227,10 +227,10 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 
 			if (tItemCountFlag) {
 				// Catch-up for the hourglass refill while paused: the seconds still needed to
-				// reach the cap are the missing items times fixTime, less the part of the current
-				// slice already counted down. Example: timeItemMax 30, timeItem 27, fixTime 30,
-				// timeItemCount 10 gives 3*30-10 = 80 seconds.
-				if (pauseTime >= (timeItemMax - timeItem) * fixTime - timeItemCount) {
+				// reach the cap are the time left of the running slice (timeItemCount) plus
+				// fixTime for each further missing item. Example: timeItemMax 30, timeItem 27,
+				// fixTime 30, timeItemCount 10 gives 2*30+10 = 70 seconds.
+				if (pauseTime >= (timeItemMax - timeItem - 1) * fixTime + timeItemCount) {
 					//回复超过上限值不考虑回复的剩余时间	
 					tItemCountFlag = false;
 					timeItem = timeItemMax;
@@ -1364,6 +1364,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 			addTimeItem(timeItemMax - timeItem);
 			tItemCountFlag = false;
 			timeItemCount = 0;
+			timeItemWaitLB.text = "距离回复0";
 
 		}
 		return;

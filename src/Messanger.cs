@@ -633,6 +633,7 @@ public class Messanger : MonoBehaviour
 			maleBtn.isEnabled = true;
 			femaleBtn.isEnabled = false;
 		}
+		maleNum = SingletonMonoBehaviourFast<GameManager>.Instance.getMaleNum();
 		okBtn.isEnabled = false;
 		HideNameChange();
 	}
@@ -897,7 +898,7 @@ public class Messanger : MonoBehaviour
 							}
 							else
 							{
-								waitTime[roomNum] = nowMessageData[roomNum].waitTime[selectNum[roomNum]];
+								waitTime[roomNum] = nowMessageData[roomNum].waitTime[(num < cSaveCount) ? SingletonMonoBehaviourFast<GameManager>.Instance.getChatChoicesNum(roomNum, num) : selectNum[roomNum]];
 							}
 						}
 					}

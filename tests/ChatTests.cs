@@ -77,38 +77,44 @@ public class ChatTests
     [Fact]
     public void TimeItemsShortenTheWaitUntilTheReplyComes()
     {
-        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
-            "press choiceMode/grid/1", "wait 8", "press Keyboard/openBtn", "wait 1");
-        Assert.Contains("waitButtons/wait: 00:29", game.Screen());
+        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20").Answer(2, 0)
+            .Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/0", "wait 8", "press Keyboard/openBtn", "wait 1");
+        Assert.Contains("waitButtons/wait: 00:59", game.Screen());
         int wait = game.gm.charaWaits[2];
         game.Do("tap Messanger.OnShortTime");
         Assert.Equal(wait - 10, game.gm.charaWaits[2]);
         Assert.Equal(29, game.gm.timeItem);
 
+        game.Do("tap LongTap.OnPress true", "wait 0.1", "tap LongTap.OnDragOut timeItemButton", "wait 1");
+        Assert.Equal(28, game.gm.timeItem);
         game.Do("tap LongTap.OnPress true", "wait 0.3", "tap LongTap.OnPress false", "wait 1");
+        Assert.Equal(26, game.gm.timeItem);
+        Assert.False(Game.Find("timeItemButton").GetComponent<LongTap>().IsInvoking("OnAction"));
+
+        game.Do("tap Messanger.OnShortTime", "tap Messanger.OnShortTime");
         Assert.False(game.gm.charaWaitsFlag[2]);
-        Assert.Equal(27, game.gm.timeItem);
-        Assert.Equal(3, PlayerPrefs.GetInt("PlayerPrefsTimeItemUse"));
-        Assert.False(game.gm.IsInvoking("OnAction"));
+        Assert.Equal(6, PlayerPrefs.GetInt("PlayerPrefsTimeItemUse"));
     }
 
     [Fact]
     public void TheHistoryIsRebuiltAfterARestartAndTheWaitGoesOnLessTheTimeAway()
     {
-        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20", "press Keyboard/openBtn", "wait 1",
-            "press choiceMode/grid/1", "wait 8", "quit");
+        var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20").Answer(2, 1, 0)
+            .Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 8", "quit");
         int wait = game.gm.charaWaits[2];
         PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-10).ToString());
         PlayerPrefs.Save();
         game = InChat(new Game(game.save).Do("wait 5", "tap Splash.OnConfirmSplash", "wait 2"));
         string chat = game.Screen("room2");
         Assert.Contains("MessageM(Clone)/message: 你是不是被骗了？", chat);
-        Assert.Contains("MessageF(Clone)/message: 他们说只要相信就会得救。", chat);
-        Assert.DoesNotContain("我没有被骗！", chat);
+        Assert.Contains("MessageF(Clone)/message: 我没有被骗！", chat);
+        Assert.Contains("MessageM(Clone)/message: 我不想管了。", chat);
+        Assert.DoesNotContain("谢谢你听我说这些。", chat);
         Assert.True(game.gm.charaWaitsFlag[2]);
         Assert.InRange(game.gm.charaWaits[2], wait - 15, wait - 12);
+        Assert.InRange(Game.Get<UISprite>(game.gm.messanger, "waitSP").fillAmount, 0.04f, 0.1f);
 
-        game.Do("wait 20");
-        Assert.Contains("MessageF(Clone)/message: 我没有被骗！", game.Screen("room2"));
+        game.Do("wait " + (game.gm.charaWaits[2] + 10));
+        Assert.Contains("MessageF(Clone)/message: 谢谢你听我说这些。", game.Screen("room2"));
     }
 }

@@ -51,6 +51,10 @@ public class MyPageTests
         Assert.True(Game.Find("NameChange/female").GetComponent<UIButton>().isEnabled);
         Assert.Equal(0, game.gm.maleFlag);
         Assert.False(game.gm.messanger.myPageFlag);
+
+        game.Do("press Setting/nameChange", "wait 1", "type NameChange/firstInput 大明", "press NameChange/ok");
+        Assert.Equal("大明", PlayerPrefs.GetString("PlayerPrefsFisrtName"));
+        Assert.Equal(0, PlayerPrefs.GetInt("PlayerPrefsMale"));
     }
 
     [Fact]

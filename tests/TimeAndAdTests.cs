@@ -25,10 +25,28 @@ public class TimeAndAdTests
     }
 
     [Fact]
+    public void TheBoughtRefillFillsTheHourglassAndEndsTheCountdown()
+    {
+        var game = Game.AfterTutorial(2).Do("tap Messanger.OnShop", "wait 1", "press free/1", "press countUI/ok", "press confirmUI/buy",
+            "tap Messanger.OnTalk", "tap Messanger.ShowChat 2", "wait 2").Answer(2, 0)
+            .Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/1", "wait 8", "press Keyboard/openBtn", "wait 1",
+                "tap Messanger.OnShortTime", "wait 2", "press waitButtons/cureButton", "wait 2");
+        Assert.Equal(30, game.gm.timeItem);
+        Assert.Equal(0, game.gm.timeItemCure);
+        Assert.Equal("距离回复0", Game.Find("timerFrame/timeItemWait").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void AResumeAfterAPauseReleasesAFinishedWaitAndRefillsTheHourglass()
     {
         var game = Waiting().Do("press Keyboard/openBtn", "wait 1", "tap Messanger.OnShortTime", "press Header/chatBack", "wait 1", "press Header/chatBack", "wait 1",
             "tap Messanger.OnFriend", "pause");
+        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-4).ToString());
+        game.Do("resume");
+        Assert.Equal(29, game.gm.timeItem);
+        Assert.InRange(game.gm.timeItemCount, 20, 25);
+
+        game.Do("pause");
         Assert.Contains("美香发来了信息！", UM_NotificationController.Instance.scheduled[0]);
 
         PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-100).ToString());
