@@ -60,9 +60,6 @@ public class UIPanel : MonoBehaviour
 
 public class UIScrollView : MonoBehaviour
 {
-    /// <summary>True once scrolled to the end of the content, false at its top.</summary>
-    public bool atEnd;
-
     public UIPanel panel { get { return GetComponent<UIPanel>(); } }
 
     /// <summary>The laid out height of the tables inside the view.</summary>
@@ -71,7 +68,7 @@ public class UIScrollView : MonoBehaviour
         get
         {
             float height = FindObjectsOfType<UITable>(false).Where(t => IsInside(t.transform)).Sum(t => t.yOffset);
-            return new Bounds(Vector3.zero, new Vector3(640f, height));
+            return new Bounds { size = new Vector3(640f, height) };
         }
     }
 
@@ -84,9 +81,10 @@ public class UIScrollView : MonoBehaviour
         return false;
     }
 
-    public void ResetPosition() { atEnd = false; }
+    /// <summary>Nothing is drawn, so the scroll position is not kept.</summary>
+    public void ResetPosition() { }
 
-    public void ENDPosition() { atEnd = true; }
+    public void ENDPosition() { }
 }
 
 /// <summary>Lays out its active children top-down in name order (numeric names by value); a

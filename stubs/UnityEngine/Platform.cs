@@ -159,20 +159,18 @@ namespace UnityEngine
         public AudioClip(string name) { this.name = name; }
     }
 
-    /// <summary>Nothing is heard: what plays is printed, and kept for a test to read.</summary>
+    /// <summary>Nothing is heard: what plays is printed.</summary>
     public class AudioSource : Behaviour
     {
         public bool mute;
         public AudioClip clip;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
             Console.WriteLine("[" + name + "] plays " + (clip == null ? "nothing" : clip.name) + (mute ? " (muted)" : ""));
         }
 
-        public void Pause() { isPlaying = false; }
+        public void Pause() { }
 
         public void PlayOneShot(AudioClip oneShot)
         {
