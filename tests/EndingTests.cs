@@ -96,7 +96,7 @@ public class EndingTests
         {
             game.Do("tap GameManager.ShowEnding 2/endBtns/" + end, "wait 1");
             Assert.Equal(music[end], Music(game));
-            game.Do("wait 40", "tap DialogManager.ConfirmText", "wait 3");
+            game.Do("wait 40");
         }
     }
 }

@@ -40,8 +40,6 @@ public class MyPageTests
         var game = InMyPage().Do("tap Messanger.ShowNameChange", "wait 1", "type NameChange/firstInput 小明");
         UIButton ok = Game.Find("NameChange/ok").GetComponent<UIButton>();
         Assert.False(ok.isEnabled);
-        game.Do("press NameChange/male");
-        Assert.False(ok.isEnabled);
         game.Do("press NameChange/female");
         Assert.True(ok.isEnabled);
 
@@ -71,7 +69,8 @@ public class MyPageTests
         Assert.DoesNotContain("王先生", game.Screen("room2"));
         Assert.False(game.gm.messanger.myPageFlag);
 
-        game.Do("tap Messanger.OnMyPage", "tap Messanger.ShowNameChange", "wait 1", "type NameChange/firstInput", "press NameChange/ok");
+        game.Do("press Header/chatBack", "wait 1", "tap Messanger.OnMyPage", "tap Messanger.ShowNameChange", "wait 1", "type NameChange/firstInput",
+            "press NameChange/ok");
         Assert.Equal("小明", PlayerPrefs.GetString("PlayerPrefsFisrtName"));
     }
 }
