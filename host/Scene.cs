@@ -498,6 +498,13 @@ public static class Scene
             Set(d, part, go);
             return go.transform;
         }
+        // A confirmation with its button, and a no that closes the dialog.
+        void Confirm(string content, string part, string text, string button, EventDelegate.Callback onConfirm)
+        {
+            Transform confirm = Part(content, part, text);
+            Button(button, confirm, onConfirm);
+            Button("no", confirm, d.HideDialog);
+        }
         Button("talk", Part("profile", "talkBtns"), d.HideDialog);
         Button("yes", Part("profile", "releaseBtns"), gm.OnCharacterAnLock);
         Button("reset", Part("profile", "resetBtns"), gm.ShowRetry);
@@ -505,9 +512,7 @@ public static class Scene
         Button("yes", Part("retry", "rConfirm"), gm.ShowRetryComplete);
         Part("retry", "rComplete", "可以从头开始了。");
         Part("retry", "rFailed", "正在发送消息，无法从头开始。");
-        var redoConfirm = Part("redo", "redoConfirm", "看动画重选回答吗？");
-        Button("watch", redoConfirm, gm.PlayRedoMovie);
-        Button("no", redoConfirm, d.HideDialog);
+        Confirm("redo", "redoConfirm", "看动画重选回答吗？", "watch", gm.PlayRedoMovie);
         Part("redo", "redoFailed", "现在没有可以重选的回答。");
         Part("redo", "redoFailed2", "动画播放失败。");
         Button("ok", Part("redo", "redoComp", "可以重新选择了。"), gm.CompRedoMovie);
@@ -518,15 +523,11 @@ public static class Scene
             ("movieCure", "watch", "看动画回复沙漏吗？", gm.PlayMovieCure, "动画播放失败。", "沙漏全回复了。") };
         foreach (var f in flows)
         {
-            var confirm = Part(f.content, f.content + "Confirm", f.confirm);
-            Button(f.button, confirm, f.onConfirm);
-            Button("no", confirm, d.HideDialog);
+            Confirm(f.content, f.content + "Confirm", f.confirm, f.button, f.onConfirm);
             Part(f.content, f.content + "Failed", f.failed);
             Part(f.content, f.content + "Comp", f.comp);
         }
-        var itemConfirm = Part("movieItem", "movieItemConfirm", "看动画得到道具吗？");
-        Button("watch", itemConfirm, gm.PlayMovieGod);
-        Button("no", itemConfirm, d.HideDialog);
+        Confirm("movieItem", "movieItemConfirm", "看动画得到道具吗？", "watch", gm.PlayMovieGod);
         var select = Part("movieItem", "movieItemSelect", "选择想要的道具。");
         for (int i = 0; i < 3; i++) Button(i.ToString(), select, () => gm.GetMovieItemEnd(UIButton.current.name));
         var got = Part("movieItem", "movieItemGet");

@@ -27,10 +27,9 @@ public class TimeAndAdTests
     [Fact]
     public void TheBoughtRefillFillsTheHourglassAndEndsTheCountdown()
     {
-        var game = Game.AfterTutorial(2).Do("tap Messanger.OnShop", "wait 1", "press free/1", "press countUI/ok", "press confirmUI/buy",
-            "tap Messanger.OnTalk", "tap Messanger.ShowChat 2", "wait 2").Answer(2, 0)
-            .Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/1", "wait 8", "press Keyboard/openBtn", "wait 1",
-                "tap Messanger.OnShortTime", "wait 2", "press waitButtons/cureButton", "wait 2");
+        var game = Waiting().Do("press Header/chatBack", "wait 1", "tap Messanger.OnShop", "wait 1", "press free/1", "press countUI/ok",
+            "press confirmUI/buy", "tap Messanger.OnTalk", "tap Messanger.ShowChat 2", "wait 1", "press Keyboard/openBtn", "wait 1",
+            "tap Messanger.OnShortTime", "wait 2", "press waitButtons/cureButton", "wait 2");
         Assert.Equal(30, game.gm.timeItem);
         Assert.Equal(0, game.gm.timeItemCure);
         Assert.Equal("距离回复0", Game.Find("timerFrame/timeItemWait").GetComponent<UILabel>().text);
