@@ -7,8 +7,8 @@ public class LongTap : MonoBehaviour {
 				// InvokeRepeating->繰り返し
     void OnPress(bool isDown)
     {
-		// Fires OnAction at once and then every interval seconds while held. Release or dragging
-		// out stops it.
+		// Fires OnAction at once and then every interval seconds while held. Release, dragging
+		// out or the button being hidden (no release reaches it then) stops it.
 		if (isDown) { InvokeRepeating("OnAction", 0, interval); }
 		else        { CancelInvoke("OnAction"); }
     }
@@ -22,6 +22,11 @@ public class LongTap : MonoBehaviour {
 	void OnDragOut(GameObject draggedObject)
 	{
 		Debug.Log("DRAG OUT: " + draggedObject.name);
+		CancelInvoke("OnAction");
+	}
+	
+	void OnDisable()
+	{
 		CancelInvoke("OnAction");
 	}
 	

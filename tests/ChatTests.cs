@@ -91,8 +91,11 @@ public class ChatTests
         Assert.Equal(26, game.gm.timeItem);
         Assert.False(Game.Find("timeItemButton").GetComponent<LongTap>().IsInvoking("OnAction"));
 
-        game.Do("tap Messanger.OnShortTime", "tap Messanger.OnShortTime");
+        game.Do("tap LongTap.OnPress true", "wait 1");
         Assert.False(game.gm.charaWaitsFlag[2]);
+        Assert.Equal(6, PlayerPrefs.GetInt("PlayerPrefsTimeItemUse"));
+        // The reply hid the button before the release: the next wait uses no hourglass by itself.
+        game.Do("wait 20").Answer(2, 0);
         Assert.Equal(6, PlayerPrefs.GetInt("PlayerPrefsTimeItemUse"));
     }
 
