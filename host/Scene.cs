@@ -595,13 +595,10 @@ public static class Scene
             new[] { "shoppaid_top", "说明：购买点数和道具。" }, new[] { "shoppaid_bottom", "说明：可以恢复购买。" },
             new[] { "shopfree", "说明：用点数兑换道具。" }, new[] { "mypage", "说明：设置和游戏记录。" },
             new[] { "noPoint", "点数不足。" }, new[] { "credit", "制作人员" }, new[] { "mail", "发送咨询邮件吗？" },
-            new[] { "terms", "使用条款" }, new[] { "deal", "特定商业交易法" } };
+            new[] { "terms", "使用条款" }, new[] { "deal", "特定商业交易法" }, new[] { "tutorialend", "教程结束了。" },
+            new[] { "endDialog", "所有的结局都看完了。" }, new[] { "gameClear", "游戏通关！" }, new[] { "noGameClear", "还没有通关。" },
+            new[] { "changeConfirm", "保存更改吗？" } };
         foreach (string[] t in texts) Label("text", Get<GameObject>(d, t[0]).transform, t[1]);
-        Label("text", Get<GameObject>(d, "tutorialend").transform, "教程结束了。");
-        Label("text", Get<GameObject>(d, "endDialog").transform, "所有的结局都看完了。");
-        Label("text", Get<GameObject>(d, "gameClear").transform, "游戏通关！");
-        Label("text", Get<GameObject>(d, "noGameClear").transform, "还没有通关。");
-        Label("text", Get<GameObject>(d, "changeConfirm").transform, "保存更改吗？");
     }
 
     /// <summary>Puts the objects of the given fields inside the object of the first.</summary>
