@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using UnityEngine;
 using DG.Tweening;
@@ -183,7 +184,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 	private void SetTimeStamp() {
 		Debug.Log("SetTimeStamp");
 		PlayerPrefsX.SetIntArray("PlayerPrefsWaits", charaWaits);
-		PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.ToString());
+		PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 		PlayerPrefs.Save();
 		//通知栏 一定条件下判定
 		if (pushFlag) {
@@ -217,10 +218,10 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 			// between does not take the same elapsed time off twice.
 			PlayerPrefs.SetString("PrefsTimeStamp", string.Empty);//保存放弃
 
-			// DateTime.Parse reads the string that SetTimeStamp wrote with
-			// DateTime.Now.ToString(), so both run under the same culture format; the whole-second
+			// DateTime.Parse reads the string that SetTimeStamp wrote, both in the invariant
+			// culture, so a change of device language in between still reads; the whole-second
 			// value is subtracted straight from every pending wait.
-			int pauseTime = (int)(DateTime.Now - DateTime.Parse(dt)).TotalSeconds;
+			int pauseTime = (int)(DateTime.Now - DateTime.Parse(dt, CultureInfo.InvariantCulture)).TotalSeconds;
 			Debug.Log(string.Format("距离之前经过了{0}秒！   ", pauseTime));
 
 			bool waitFlag = false;//全部waitTimeが終わったか確認
@@ -234,6 +235,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 					//回复超过上限值不考虑回复的剩余时间	
 					tItemCountFlag = false;
 					timeItem = timeItemMax;
+					PlayerPrefs.SetInt("PlayerPrefsTimeItem", timeItem);
 					timeItemCount = 0;//直接变为0
 					timeItemWaitLB.text = "距离回复0";
 
@@ -298,9 +300,9 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 
 		firstName = PlayerPrefs.GetString("PlayerPrefsFisrtName", "亮太");
 		lastName = PlayerPrefs.GetString("PlayerPrefsLastName", "中野");
-		dayStamp = PlayerPrefs.GetString("PlayerPrefsDayStamp", DateTime.Today.ToString());
+		dayStamp = PlayerPrefs.GetString("PlayerPrefsDayStamp", DateTime.Today.ToString(CultureInfo.InvariantCulture));
 
-		tempDayTime = DateTime.Parse(dayStamp);
+		tempDayTime = DateTime.Parse(dayStamp, CultureInfo.InvariantCulture);
 
 		hintItemUse = PlayerPrefs.GetInt("PlayerPrefsHintItemUse", 0);
 		timeItemUse = PlayerPrefs.GetInt("PlayerPrefsTimeItemUse", 0);
@@ -635,11 +637,11 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 
 		AdfurikunUtility.instance.showBannerAd(0);
 
-		// Two hits are built but Send is called once, after the second, so only the
-		// character-choice event is sent.
+		// Two hits are sent: the tutorial end, then the character choice.
 		Manager.Client.CreateHit(HitType.EVENT);
 		Manager.Client.SetEventCategory("教学     ");
 		Manager.Client.SetEventAction("教学结束     ");
+		Manager.Client.Send();
 		Manager.Client.CreateHit(HitType.EVENT);
 		Manager.Client.SetEventCategory("初次选择角色 ");
 		Manager.Client.SetEventAction(charaNames[charaNum]);
@@ -1905,7 +1907,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 			Debug.Log("dayStamp    : " + dayStamp);
 
 			//今日の登録
-			dayStamp = nDay.ToString();
+			dayStamp = nDay.ToString(CultureInfo.InvariantCulture);
 			tempDayTime = nDay;
 
 			addLoginDay();

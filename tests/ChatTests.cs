@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -102,10 +103,13 @@ public class ChatTests
     [Fact]
     public void TheHistoryIsRebuiltAfterARestartAndTheWaitGoesOnLessTheTimeAway()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         var game = InChat(Game.AfterTutorial(2)).Do("press choiceMode/grid/0", "wait 20").Answer(2, 1, 0)
             .Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 8", "quit");
+        // The device's region changes before the game starts again.
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         int wait = game.gm.charaWaits[2];
-        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-10).ToString());
+        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-10).ToString(CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
         game = InChat(new Game(game.save).Do("wait 5", "tap Splash.OnConfirmSplash", "wait 2"));
         string chat = game.Screen("room2");

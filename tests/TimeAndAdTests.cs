@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -40,7 +41,7 @@ public class TimeAndAdTests
     {
         var game = Waiting().Do("press Keyboard/openBtn", "wait 1", "tap Messanger.OnShortTime", "press Header/chatBack", "wait 1", "press Header/chatBack", "wait 1",
             "tap Messanger.OnFriend", "pause");
-        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-4).ToString());
+        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-4).ToString(CultureInfo.InvariantCulture));
         game.Do("resume");
         Assert.Equal(29, game.gm.timeItem);
         Assert.InRange(game.gm.timeItemCount, 20, 25);
@@ -48,11 +49,12 @@ public class TimeAndAdTests
         game.Do("pause");
         Assert.Contains("美香发来了信息！", UM_NotificationController.Instance.scheduled[0]);
 
-        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-100).ToString());
+        PlayerPrefs.SetString("PrefsTimeStamp", DateTime.Now.AddSeconds(-100).ToString(CultureInfo.InvariantCulture));
         game.Do("resume", "wait 1");
         Assert.Empty(UM_NotificationController.Instance.scheduled);
         Assert.False(game.gm.charaWaitsFlag[2]);
         Assert.Equal(30, game.gm.timeItem);
+        Assert.Equal(30, PlayerPrefs.GetInt("PlayerPrefsTimeItem"));
         Assert.Equal(3, PlayerPrefsX.GetIntArray("PlayerPrefsBadge")[2]);
     }
 
