@@ -115,7 +115,7 @@ public class MyPage : MonoBehaviour {
 		animeFlag = true;
 
 		Sequence sequence = DOTween.Sequence ()
-			.SetAutoKill (false)
+			.SetAutoKill (true)
 			.OnStart (() => {
 				// The current index is shown in the centre, then the index is wrapped and drawn on
 				// the incoming panel. From 0 with max 6, this gives 5.
@@ -149,7 +149,7 @@ public class MyPage : MonoBehaviour {
 		animeFlag = true;
 
 		Sequence sequence = DOTween.Sequence ()
-			.SetAutoKill (false)
+			.SetAutoKill (true)
 			.OnStart (() => {
 				centerSP.spriteName = string.Format("app{0:d2}", appNum);
 				appNum++;

@@ -1,3 +1,6 @@
+using System.Collections;
+using System.Reflection;
+using DG.Tweening;
 using UnityEngine;
 using Xunit;
 
@@ -20,6 +23,19 @@ public class MyPageTests
         Assert.Contains("Setting/sound: [button_bgm_off]", game.Screen());
         Assert.True(Game.Get<AudioSource>(game.gm.bgm, "audioBGM").mute);
         Assert.False(game.gm.pushFlag);
+    }
+
+    [Fact]
+    public void TheBannersTurnEveryFiveSecondsAndLeaveNoFinishedSlideBehind()
+    {
+        var game = InMyPage().Do("wait 2");
+        var tweens = (IList)typeof(DOTween).GetField("tweens", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        int held = tweens.Count;
+        string banner = Game.Find("banners/center").GetComponent<UISprite>().spriteName;
+        game.Do("wait 5");
+        Assert.NotEqual(banner, Game.Find("banners/center").GetComponent<UISprite>().spriteName);
+        game.Do("wait 30");
+        Assert.Equal(held, tweens.Count);
     }
 
     [Fact]
