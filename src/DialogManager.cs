@@ -906,7 +906,7 @@ public class DialogManager : MonoBehaviour {
 		// After the last page, the first tap fades the background out over 1.5s. The ending image,
 		// if shown, stays up until a second tap, and EndText runs only once both are gone.
 		// animeFlag blocks taps while the fade runs.
-		if(endFlag){
+		else if(endFlag){
 			if(background.gameObject.activeSelf && !animeFlag){
 				animeFlag = true;
 				DOTween.To( () => background.alpha,

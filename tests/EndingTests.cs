@@ -26,7 +26,7 @@ public class EndingTests
         Assert.Contains("endingImage/endSP: [end2_3]", game.Screen());
         Assert.Contains("Dialog/endingText: 美香把", game.Screen());
 
-        game.Do("wait 30", "tap DialogManager.ConfirmText", "wait 2");
+        game.Do("wait 30", "tap DialogManager.ConfirmText", "wait 2", "tap DialogManager.ConfirmText", "wait 2");
         Assert.Equal("commonBGM", Music(game));
         Assert.Contains("gameClear/resultLB: 最后的收信 : 100% 0% 80% 0", game.Screen());
         Assert.Contains("grid/1/label: 再次观看结局", game.Screen());
@@ -46,7 +46,7 @@ public class EndingTests
         game.Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 12");
         Assert.Equal(new[] { 0, 0, 0, 100 }, PlayerPrefsX.GetIntArray("PlayerPrefsEndingAnLock2"));
         Assert.Equal("endBadBGM", Music(game));
-        game.Do("wait 30");
+        game.Do("wait 30", "tap DialogManager.ConfirmText", "wait 2");
         Assert.True(Game.Find("Chat/gameOver").activeSelf);
         Assert.Contains("grid/1/label: 用点数继续", game.Screen());
 
@@ -78,7 +78,7 @@ public class EndingTests
     public void TheGameOverMenuStartsTheChatOver()
     {
         var game = InChat().Answer(2, 0).Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 42",
-            "press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "press rConfirm/yes");
+            "tap DialogManager.ConfirmText", "wait 2", "press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "press rConfirm/yes");
         Assert.True(Game.Find("retry/rComplete").activeSelf);
         Assert.Equal(new[] { 0 }, PlayerPrefsX.GetIntArray("PlayerPrefsMessageID2"));
         Assert.Equal(1, PlayerPrefs.GetInt("PlayerPrefsRetryCount"));

@@ -84,7 +84,7 @@ public class FriendTests
         var game = Game.AfterTutorial(2);
         PlayerPrefs.SetInt("PlayerPrefsEndingCount", 19);
         game = game.Restart().Do("tap Messanger.OnTalk", "tap Messanger.ShowChat 2", "wait 2").Answer(2, 0)
-            .Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 50");
+            .Do("press Keyboard/openBtn", "wait 1", "press choiceMode/grid/2", "wait 50", "tap DialogManager.ConfirmText", "wait 5");
         Assert.Equal(1, PlayerPrefs.GetInt("PlayerPrefsEndingComp"));
         Assert.Contains("endDialog/text: 所有的结局都看完了。", game.Screen());
         Assert.StartsWith("1日\n0次\n0次\n1/5\n0次\n0次", Game.Find("roomTable/-1000/text").GetComponent<UILabel>().text);
