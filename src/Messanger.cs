@@ -554,7 +554,7 @@ public class Messanger : MonoBehaviour
 	{
 		topButtons.SetActive(true);
 		mBackBtn.SetActive(false);
-		NameChangeTrans.gameObject.SetActive(true);
+		NameChangeTrans.gameObject.SetActive(false);
 		animeFlag = false;
 	}
 

@@ -97,7 +97,7 @@ public static class TransformExtension {
 
 	//XYZ_Local
 	public static void localLerpMoveY (this Transform transform, float y) {
-		Vector2 vc = transform.localPosition;
+		Vector3 vc = transform.localPosition;
 		// Each call moves 10 × deltaTime of the remaining distance, about 17% at 60 fps. Lerp
 		// clamps t at 1, so frames of 0.1 s or longer jump straight to y. Call every frame for an
 		// ease-in.
@@ -114,7 +114,7 @@ public static class TransformExtension {
 	}
 	//XY
 	public static void positionXY (this Transform transform, Vector2 vc) {
-		Vector2 vc2 = transform.position;
+		Vector3 vc2 = transform.position;
 		vc2.x = vc.x;
 		vc2.y = vc.y;
 		transform.position = vc2;
@@ -185,7 +185,7 @@ public static class TransformExtension {
 		Vector3 vc2 = transform.position;
 		vc2.x = vc.x;
 		vc2.y = vc.y;
-		vc2.z = vc.y;
+		vc2.z = vc.z;
 		transform.position = vc2;
 	}
 
