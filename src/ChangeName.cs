@@ -148,7 +148,7 @@ public class ChangeName : MonoBehaviour
         // Nothing is sent unless both names are non-empty.
         if (!String.IsNullOrEmpty(first) && !String.IsNullOrEmpty(last))
         {
-            SingletonMonoBehaviourFast<GameManager>.Instance.NameChangeInit(first, last, maleNum);
+            GameManager.Instance.NameChangeInit(first, last, maleNum);
         }
     }
 }

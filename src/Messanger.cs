@@ -306,18 +306,18 @@ public class Messanger : MonoBehaviour
 	private void Awake()
 	{
 		Debug.Log("Messager : Awake");
-		SingletonMonoBehaviourFast<GameManager>.Instance.addDelegateTimeItem(UpdateTimeCountBadge);
-		SingletonMonoBehaviourFast<GameManager>.Instance.addDelegateHintItem(UpdateHintCountBadge);
-		SingletonMonoBehaviourFast<GameManager>.Instance.addDelegateTimeItemCure(UpdateCureCountBadge);
-		SingletonMonoBehaviourFast<GameManager>.Instance.soldOutItem += shop.OnSoldOut;
+		GameManager.Instance.addDelegateTimeItem(UpdateTimeCountBadge);
+		GameManager.Instance.addDelegateHintItem(UpdateHintCountBadge);
+		GameManager.Instance.addDelegateTimeItemCure(UpdateCureCountBadge);
+		GameManager.Instance.soldOutItem += shop.OnSoldOut;
 		okBtn.isEnabled = false;
 	}
 
 	public void UpdateUserSetting()
 	{
-		ChangeMaleButtons(SingletonMonoBehaviourFast<GameManager>.Instance.getMaleNum());
-		ChangeMyNames(SingletonMonoBehaviourFast<GameManager>.Instance.firstName, SingletonMonoBehaviourFast<GameManager>.Instance.lastName);
-		ChangeDefalutText(SingletonMonoBehaviourFast<GameManager>.Instance.firstName, SingletonMonoBehaviourFast<GameManager>.Instance.lastName);
+		ChangeMaleButtons(GameManager.Instance.getMaleNum());
+		ChangeMyNames(GameManager.Instance.firstName, GameManager.Instance.lastName);
+		ChangeDefalutText(GameManager.Instance.firstName, GameManager.Instance.lastName);
 	}
 
 	private void UpdateHintCountBadge(int count, bool infinite)
@@ -344,7 +344,7 @@ public class Messanger : MonoBehaviour
 
 	public void OnFriend()
 	{
-		SingletonMonoBehaviourFast<GameManager>.Instance.DelayShowInter();
+		GameManager.Instance.DelayShowInter();
 		OnTab(0);
 	}
 
@@ -355,13 +355,13 @@ public class Messanger : MonoBehaviour
 
 	public void OnShop()
 	{
-		SingletonMonoBehaviourFast<GameManager>.Instance.DelayShowInter();
+		GameManager.Instance.DelayShowInter();
 		OnTab(2);
 	}
 
 	public void OnMyPage()
 	{
-		SingletonMonoBehaviourFast<GameManager>.Instance.DelayShowInter();
+		GameManager.Instance.DelayShowInter();
 		OnTab(3);
 	}
 
@@ -442,23 +442,23 @@ public class Messanger : MonoBehaviour
 		switch (tabNum)
 		{
 		case 0:
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dFriend();
+			GameManager.Instance.dialog.dFriend();
 			break;
 		case 1:
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dRoom();
+			GameManager.Instance.dialog.dRoom();
 			break;
 		case 2:
 			if (shop.paidFlag)
 			{
-				SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dShopPaid();
+				GameManager.Instance.dialog.dShopPaid();
 			}
 			else
 			{
-				SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dShopFree();
+				GameManager.Instance.dialog.dShopFree();
 			}
 			break;
 		case 3:
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dMyPage();
+			GameManager.Instance.dialog.dMyPage();
 			break;
 		}
 	}
@@ -528,9 +528,9 @@ public class Messanger : MonoBehaviour
 		// with okBtn disabled.
 		if (okBtn.isEnabled)
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ShowChangeConfirm();
+			GameManager.Instance.dialog.ShowChangeConfirm();
 		}
-		else if (!SingletonMonoBehaviourFast<GameManager>.Instance.NameChangeConfirm())
+		else if (!GameManager.Instance.NameChangeConfirm())
 		{
 			animeFlag = true;
 			SettingTrans.gameObject.SetActive(true);
@@ -573,7 +573,7 @@ public class Messanger : MonoBehaviour
 		}
 		// The enabled button is the one not chosen, so maleBtn enabled means 1, matching maleNum
 		// from ChangeMaleButtons.
-		if ((maleBtn.isEnabled ? 1 : 0) != SingletonMonoBehaviourFast<GameManager>.Instance.getMaleNum())
+		if ((maleBtn.isEnabled ? 1 : 0) != GameManager.Instance.getMaleNum())
 		{
 			flag = true;
 			Debug.Log("性别有变更  ");
@@ -604,7 +604,7 @@ public class Messanger : MonoBehaviour
 			text2 = lastInput.label.text;
 		}
 		// Empty names are never saved. The OK button is disabled either way.
-		if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2) && SingletonMonoBehaviourFast<GameManager>.Instance.saveMySetting(text, text2, maleNum))
+		if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2) && GameManager.Instance.saveMySetting(text, text2, maleNum))
 		{
 			ChangeMyNames(text, text2);
 			ChangeDefalutText(text, text2);
@@ -614,16 +614,16 @@ public class Messanger : MonoBehaviour
 
 	public void OnSave()
 	{
-		SingletonMonoBehaviourFast<GameManager>.Instance.HideDialog();
+		GameManager.Instance.HideDialog();
 		OnSubmit();
 		HideNameChange();
 	}
 
 	public void OnSaveCancel()
 	{
-		SingletonMonoBehaviourFast<GameManager>.Instance.HideDialog();
+		GameManager.Instance.HideDialog();
 		ChangeMyNames(firstInput.defaultText, lastInput.defaultText);
-		if (SingletonMonoBehaviourFast<GameManager>.Instance.getMaleNum() == 0)
+		if (GameManager.Instance.getMaleNum() == 0)
 		{
 			maleBtn.isEnabled = false;
 			femaleBtn.isEnabled = true;
@@ -633,7 +633,7 @@ public class Messanger : MonoBehaviour
 			maleBtn.isEnabled = true;
 			femaleBtn.isEnabled = false;
 		}
-		maleNum = SingletonMonoBehaviourFast<GameManager>.Instance.getMaleNum();
+		maleNum = GameManager.Instance.getMaleNum();
 		okBtn.isEnabled = false;
 		HideNameChange();
 	}
@@ -730,11 +730,11 @@ public class Messanger : MonoBehaviour
 		sequence.Append(DOTween.To(() => 0f, delegate(float value)
 		{
 			mentalSP.fillAmount = value;
-		}, SingletonMonoBehaviourFast<GameManager>.Instance.charaMentals[tempRoomNum], 0.5f));
+		}, GameManager.Instance.charaMentals[tempRoomNum], 0.5f));
 		sequence.Join(DOTween.To(() => 0.5f, delegate(float value)
 		{
 			balanceSP.fillAmount = value;
-		}, SingletonMonoBehaviourFast<GameManager>.Instance.charaBalances[tempRoomNum], 0.5f));
+		}, GameManager.Instance.charaBalances[tempRoomNum], 0.5f));
 		animeFlag = false;
 		chatManager.Resize();
 	}
@@ -794,7 +794,7 @@ public class Messanger : MonoBehaviour
 		titleSP.spriteName = titleSt[1];
 		titleSP.MakePixelPerfect();
 		animeFlag = false;
-		SingletonMonoBehaviourFast<GameManager>.Instance.DelayShowInter();
+		GameManager.Instance.DelayShowInter();
 		room.ConfirmItemGod();
 	}
 
@@ -827,8 +827,8 @@ public class Messanger : MonoBehaviour
 		}
 		chatManager.ResetTable(roomNum);
 		InitChatData(roomNum, badge, mSaveCount, cSaveCount);
-		mentalSP.fillAmount = SingletonMonoBehaviourFast<GameManager>.Instance.charaMentals[roomNum];
-		balanceSP.fillAmount = SingletonMonoBehaviourFast<GameManager>.Instance.charaBalances[roomNum];
+		mentalSP.fillAmount = GameManager.Instance.charaMentals[roomNum];
+		balanceSP.fillAmount = GameManager.Instance.charaBalances[roomNum];
 		KeyBoardMode(false);
 		setChoices();
 	}
@@ -849,10 +849,10 @@ public class Messanger : MonoBehaviour
 		progressType[roomNum] = 0;
 		// While a reply is pending, the last saved message has not arrived yet. Its text is not
 		// shown, and the badge shows the last choice instead.
-		bool flag = SingletonMonoBehaviourFast<GameManager>.Instance.charaWaitsFlag[roomNum];
+		bool flag = GameManager.Instance.charaWaitsFlag[roomNum];
 		while (num < mSaveCount)
 		{
-			nowID[roomNum] = SingletonMonoBehaviourFast<GameManager>.Instance.getMessageID(roomNum, num);
+			nowID[roomNum] = GameManager.Instance.getMessageID(roomNum, num);
 			if (nowID[roomNum] < maxNum[roomNum])
 			{
 				nowMessageData[roomNum] = messageDatas[roomNum].messageDataArray[nowID[roomNum]];
@@ -882,7 +882,7 @@ public class Messanger : MonoBehaviour
 						if (!string.IsNullOrEmpty(text2))
 						{
 							// Format arguments {0} and {1} are the last and first name.
-							text2 = string.Format(text2, SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(roomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(roomNum));
+							text2 = string.Format(text2, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
 							// '@' splits one text into several chat bubbles.
 							string[] array4 = text2.Split('@');
 							for (int i = 0; i < array4.Length; i++)
@@ -898,7 +898,7 @@ public class Messanger : MonoBehaviour
 							}
 							else
 							{
-								waitTime[roomNum] = nowMessageData[roomNum].waitTime[(num < cSaveCount) ? SingletonMonoBehaviourFast<GameManager>.Instance.getChatChoicesNum(roomNum, num) : selectNum[roomNum]];
+								waitTime[roomNum] = nowMessageData[roomNum].waitTime[(num < cSaveCount) ? GameManager.Instance.getChatChoicesNum(roomNum, num) : selectNum[roomNum]];
 							}
 						}
 					}
@@ -911,13 +911,13 @@ public class Messanger : MonoBehaviour
 						}
 						else
 						{
-							string message = string.Format(array2[j], SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(roomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(roomNum));
+							string message = string.Format(array2[j], GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
 							chatManager.AddMessage(message);
 						}
 					}
 					if (num < cSaveCount)
 					{
-						selectNum[roomNum] = SingletonMonoBehaviourFast<GameManager>.Instance.getChatChoicesNum(roomNum, num);
+						selectNum[roomNum] = GameManager.Instance.getChatChoicesNum(roomNum, num);
 						text = nowMessageData[roomNum].choices[selectNum[roomNum]];
 						chatManager.AddChoices(text);
 					}
@@ -942,7 +942,7 @@ public class Messanger : MonoBehaviour
 					}
 					if (!string.IsNullOrEmpty(text3))
 					{
-						text3 = string.Format(text3, SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(roomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(roomNum));
+						text3 = string.Format(text3, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
 						string[] array5 = text3.Split('@');
 						for (int k = 0; k < array5.Length; k++)
 						{
@@ -1006,7 +1006,7 @@ public class Messanger : MonoBehaviour
 
 	public void OnShortTime()
 	{
-		if (SingletonMonoBehaviourFast<GameManager>.Instance.useTimeItem(tempRoomNum))
+		if (GameManager.Instance.useTimeItem(tempRoomNum))
 		{
 			ConfirmWaitCount();
 		}
@@ -1018,16 +1018,16 @@ public class Messanger : MonoBehaviour
 	/// </summary>
 	private void ConfirmWaitCount()
 	{
-		int num = SingletonMonoBehaviourFast<GameManager>.Instance.charaWaits[tempRoomNum];
+		int num = GameManager.Instance.charaWaits[tempRoomNum];
 		waitLB.text = string.Format("{0:D2}:{1:D2}", num / 60, num % 60);
 		waitSP.fillAmount = 1f - (float)num / waitTime[tempRoomNum];
-		timeItemWaitLB.text = SingletonMonoBehaviourFast<GameManager>.Instance.timeItemCount.ToString();
+		timeItemWaitLB.text = GameManager.Instance.timeItemCount.ToString();
 	}
 
 	private void SetBadge(int roomNum, int badge, string text)
 	{
 		Debug.Log("InitChatData SetBadge : getName");
-		string text2 = string.Format(text, SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(roomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(roomNum));
+		string text2 = string.Format(text, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
 		room.RoomNotifycation(roomNum, badge, text2);
 	}
 
@@ -1037,7 +1037,7 @@ public class Messanger : MonoBehaviour
 		SetEnding(roomNum, endingNum);
 		if (endingNum == 3)
 		{
-			if (SingletonMonoBehaviourFast<GameManager>.Instance.OnBadEndingAnLock(roomNum))
+			if (GameManager.Instance.OnBadEndingAnLock(roomNum))
 			{
 				// The bad ending is always stored with a fixed score of 100.
 				friend.EndingAnLock(roomNum, 3, 100);
@@ -1051,11 +1051,11 @@ public class Messanger : MonoBehaviour
 			// limits always scores 50.
 			if (balanceSP.fillAmount <= 0.2f)
 			{
-				num = Mathf.RoundToInt((1f - SingletonMonoBehaviourFast<GameManager>.Instance.charaBalances[roomNum]) * 100f);
+				num = Mathf.RoundToInt((1f - GameManager.Instance.charaBalances[roomNum]) * 100f);
 			}
 			else if (balanceSP.fillAmount >= 0.8f)
 			{
-				num = Mathf.RoundToInt(SingletonMonoBehaviourFast<GameManager>.Instance.charaBalances[roomNum] * 100f);
+				num = Mathf.RoundToInt(GameManager.Instance.charaBalances[roomNum] * 100f);
 			}
 			else
 			{
@@ -1063,11 +1063,11 @@ public class Messanger : MonoBehaviour
 			}
 			// The first time an ending is reached it is unlocked. Later runs only update the
 			// stored score when GameManager accepts the new one.
-			if (SingletonMonoBehaviourFast<GameManager>.Instance.OnEndingAnLockConfirm(roomNum, endingNum, num))
+			if (GameManager.Instance.OnEndingAnLockConfirm(roomNum, endingNum, num))
 			{
 				friend.EndingAnLock(roomNum, endingNum, num);
 			}
-			else if (SingletonMonoBehaviourFast<GameManager>.Instance.OnEndingUpdate(roomNum, endingNum, num))
+			else if (GameManager.Instance.OnEndingUpdate(roomNum, endingNum, num))
 			{
 				friend.EndingUpdate(roomNum, endingNum, num);
 			}
@@ -1109,13 +1109,13 @@ public class Messanger : MonoBehaviour
 			Debug.Log("OnShowTalkRoom -> tempRoomNum != roomNum : " + roomNum);
 			chatManager.ShowChatRoomSetting(roomNum);
 		}
-		if (SingletonMonoBehaviourFast<GameManager>.Instance.getBadgeCount(roomNum) > 0)
+		if (GameManager.Instance.getBadgeCount(roomNum) > 0)
 		{
-			Debug.Log("バッチ有り : " + SingletonMonoBehaviourFast<GameManager>.Instance.getBadgeCount(roomNum));
+			Debug.Log("バッチ有り : " + GameManager.Instance.getBadgeCount(roomNum));
 			room.RoomBadge(roomNum, 0);
 			chatManager.Resize();
 		}
-		KeyBoardMode(SingletonMonoBehaviourFast<GameManager>.Instance.charaWaitsFlag[tempRoomNum]);
+		KeyBoardMode(GameManager.Instance.charaWaitsFlag[tempRoomNum]);
 		setChoices();
 	}
 
@@ -1189,11 +1189,11 @@ public class Messanger : MonoBehaviour
 		// On the final choice only one button shows, chosen by balance. At or below 0.2 it is
 		// choice 2, at or above 0.8 choice 1, otherwise choice 0. This only happens while mental
 		// is above 0.
-		if (nowID[tempRoomNum] == maxNum[tempRoomNum] - 1 && SingletonMonoBehaviourFast<GameManager>.Instance.charaMentals[tempRoomNum] > 0f)
+		if (nowID[tempRoomNum] == maxNum[tempRoomNum] - 1 && GameManager.Instance.charaMentals[tempRoomNum] > 0f)
 		{
 			Debug.Log("最終選択パラメーターに応じてひとつ表示");
 			array = nowMessageData[tempRoomNum].choices;
-			float num = SingletonMonoBehaviourFast<GameManager>.Instance.charaBalances[tempRoomNum];
+			float num = GameManager.Instance.charaBalances[tempRoomNum];
 			// These limits must match SaveEnding. There the score also switches at 0.2 and 0.8.
 			if (num <= 0.2f)
 			{
@@ -1233,7 +1233,7 @@ public class Messanger : MonoBehaviour
 					{
 						Debug.Log("注意エフェクト : 表示");
 						effectSP.SetActive(true);
-						SingletonMonoBehaviourFast<GameManager>.Instance.se.BadEndSE();
+						GameManager.Instance.se.BadEndSE();
 					}
 					choiceLBs[i].text = array[i];
 					choiceLBs[i].transform.parent.gameObject.SetActive(true);
@@ -1247,7 +1247,7 @@ public class Messanger : MonoBehaviour
 			// stays enabled.
 			if (progressType[tempRoomNum] == 1)
 			{
-				continueMovie.isEnabled = SingletonMonoBehaviourFast<GameManager>.Instance.IsPreparedMovie();
+				continueMovie.isEnabled = GameManager.Instance.IsPreparedMovie();
 			}
 			else
 			{
@@ -1285,7 +1285,7 @@ public class Messanger : MonoBehaviour
 				{
 					// With 3 seconds or less left, the wait panel is not opened. The reply is
 					// about to arrive anyway.
-					if (SingletonMonoBehaviourFast<GameManager>.Instance.charaWaits[tempRoomNum] <= 3)
+					if (GameManager.Instance.charaWaits[tempRoomNum] <= 3)
 					{
 						return;
 					}
@@ -1339,7 +1339,7 @@ public class Messanger : MonoBehaviour
 		if (openFlag)
 		{
 			Debug.Log("キーボードが開いている状態の画面説明");
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dChatOpen();
+			GameManager.Instance.dialog.dChatOpen();
 		}
 		else
 		{
@@ -1350,11 +1350,11 @@ public class Messanger : MonoBehaviour
 			}
 			if (tempWaitFlag)
 			{
-				SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dChatCloseWait();
+				GameManager.Instance.dialog.dChatCloseWait();
 			}
 			else
 			{
-				SingletonMonoBehaviourFast<GameManager>.Instance.dialog.dChatClose();
+				GameManager.Instance.dialog.dChatClose();
 			}
 		}
 	}
@@ -1369,7 +1369,7 @@ public class Messanger : MonoBehaviour
 			{
 				Debug.Log("すでにヒント表示中");
 			}
-			else if (SingletonMonoBehaviourFast<GameManager>.Instance.useHintItem())
+			else if (GameManager.Instance.useHintItem())
 			{
 				Debug.Log("選択肢のヒントを表示");
 				StartCoroutine("ShowAnswer");
@@ -1486,9 +1486,9 @@ public class Messanger : MonoBehaviour
 				effectSP.SetActive(false);
 			}
 			string text = nowMessageData[tempRoomNum].choices[selectNum[tempRoomNum]];
-			SingletonMonoBehaviourFast<GameManager>.Instance.addChatChoicesNum(tempRoomNum, selectNum[tempRoomNum]);
+			GameManager.Instance.addChatChoicesNum(tempRoomNum, selectNum[tempRoomNum]);
 			chatManager.AddChoices(text);
-			SingletonMonoBehaviourFast<GameManager>.Instance.se.TalkBalloonSE();
+			GameManager.Instance.se.TalkBalloonSE();
 			SetBadge(tempRoomNum, 0, text);
 			// The last story message is the final choice. Its nextId already points into
 			// endingDatas, so no gauges change and the ending is saved and played at once.
@@ -1499,7 +1499,7 @@ public class Messanger : MonoBehaviour
 				// treats as ending number 2.
 				nowMessageData[tempRoomNum] = endingDatas[tempRoomNum].messageDataArray[num - maxNum[tempRoomNum]];
 				nowID[tempRoomNum] = num;
-				SingletonMonoBehaviourFast<GameManager>.Instance.addChatMessageID(tempRoomNum, num);
+				GameManager.Instance.addChatMessageID(tempRoomNum, num);
 				SaveEnding(tempRoomNum, nowID[tempRoomNum] - maxNum[tempRoomNum]);
 				KeyBoardMode(true);
 				StartCoroutine("EndReplyMessage");
@@ -1565,7 +1565,7 @@ public class Messanger : MonoBehaviour
 				if (flag)
 				{
 					Debug.Log("changeValueM : " + num3);
-					SingletonMonoBehaviourFast<GameManager>.Instance.setStates(tempRoomNum, num4, num5);
+					GameManager.Instance.setStates(tempRoomNum, num4, num5);
 					// num3 is now the absolute value, so 1 means the choice had mValue -1. That
 					// choice's own nextId then picks the ending. Any other drop to empty uses the
 					// last entry of endingDatas instead.
@@ -1604,17 +1604,17 @@ public class Messanger : MonoBehaviour
 					waitTime[tempRoomNum] = nowMessageData[tempRoomNum].waitTime[num8];
 					// This saves the gauges and the wait before the next message. The reply then
 					// arrives only after the timed wait, and the wait keyboard shows until then.
-					SingletonMonoBehaviourFast<GameManager>.Instance.setStates(tempRoomNum, num4, num5, waitTime[tempRoomNum]);
+					GameManager.Instance.setStates(tempRoomNum, num4, num5, waitTime[tempRoomNum]);
 					nowMessageData[tempRoomNum] = messageDatas[tempRoomNum].messageDataArray[num];
 				}
 				// The id is stored on both paths, so a reload through InitChatData reaches the
 				// same message or ending.
 				nowID[tempRoomNum] = num;
-				SingletonMonoBehaviourFast<GameManager>.Instance.addChatMessageID(tempRoomNum, num);
+				GameManager.Instance.addChatMessageID(tempRoomNum, num);
 				Sequence sequence = DOTween.Sequence();
 				sequence.Append(addPtLB.transform.DOLocalMoveY(30f, 0.75f).OnComplete(delegate
 				{
-					SingletonMonoBehaviourFast<GameManager>.Instance.AddPoint(10);
+					GameManager.Instance.AddPoint(10);
 					addPtLB.alpha = 0f;
 					addPtLB.transform.localPositionY(10f);
 				}));
@@ -1640,7 +1640,7 @@ public class Messanger : MonoBehaviour
 						balanceSP.fillAmount = value;
 					}, num4, 1.2f).OnStart(delegate
 					{
-						SingletonMonoBehaviourFast<GameManager>.Instance.se.GaugeUPSE();
+						GameManager.Instance.se.GaugeUPSE();
 					}));
 				}
 				if (num3 != 0f)
@@ -1652,11 +1652,11 @@ public class Messanger : MonoBehaviour
 					{
 						if (mentalPlus)
 						{
-							SingletonMonoBehaviourFast<GameManager>.Instance.se.GaugeUPSE();
+							GameManager.Instance.se.GaugeUPSE();
 						}
 						else
 						{
-							SingletonMonoBehaviourFast<GameManager>.Instance.se.GaugeDownSE();
+							GameManager.Instance.se.GaugeDownSE();
 						}
 					}));
 				}
@@ -1704,7 +1704,7 @@ public class Messanger : MonoBehaviour
 					}
 					else
 					{
-						if (SingletonMonoBehaviourFast<GameManager>.Instance.IsPreparedMovie())
+						if (GameManager.Instance.IsPreparedMovie())
 						{
 							// Range(0, 100) returns 0 to 99, so this roll passes 26 times in 100.
 							// The second roll is separate and only happens when the first one
@@ -1713,8 +1713,8 @@ public class Messanger : MonoBehaviour
 							{
 								// The gauge values from before this choice are kept, so a replay
 								// through the movie button can restore them.
-								SingletonMonoBehaviourFast<GameManager>.Instance.tempBalance = nowBalance;
-								SingletonMonoBehaviourFast<GameManager>.Instance.tempMental = nowMental;
+								GameManager.Instance.tempBalance = nowBalance;
+								GameManager.Instance.tempMental = nowMental;
 								movieBtn.SetActive(true);
 							}
 							else if (UnityEngine.Random.Range(0, 100) <= 8)
@@ -1726,7 +1726,7 @@ public class Messanger : MonoBehaviour
 						blackBack.gameObject.SetActive(false);
 						sendFlag = false;
 					}
-					SingletonMonoBehaviourFast<GameManager>.Instance.RestartTimeCount();
+					GameManager.Instance.RestartTimeCount();
 					Debug.Log("choiceAnimeFlag = false;");
 					choiceAnimeFlag = false;
 					KeyBoardMode(true);
@@ -1742,28 +1742,28 @@ public class Messanger : MonoBehaviour
 			{
 			case 981:
 				Debug.Log("動画continue");
-				SingletonMonoBehaviourFast<GameManager>.Instance.ShowMovieContinueDialog(tempRoomNum, balanceSP.fillAmount);
+				GameManager.Instance.ShowMovieContinueDialog(tempRoomNum, balanceSP.fillAmount);
 				break;
 			case 982:
 				Debug.Log("Pointcontinue");
-				SingletonMonoBehaviourFast<GameManager>.Instance.ShowPointContinueDialog(tempRoomNum, balanceSP.fillAmount);
+				GameManager.Instance.ShowPointContinueDialog(tempRoomNum, balanceSP.fillAmount);
 				break;
 			case 983:
 				Debug.Log("从头开始");
-				SingletonMonoBehaviourFast<GameManager>.Instance.ShowRetry(tempRoomNum);
+				GameManager.Instance.ShowRetry(tempRoomNum);
 				break;
 			case 991:
 				Debug.Log("分享 ");
 				switch (progressType[tempRoomNum])
 				{
 				case 2:
-					SingletonMonoBehaviourFast<GameManager>.Instance.OnShare();
+					GameManager.Instance.OnShare();
 					break;
 				case 3:
-					SingletonMonoBehaviourFast<GameManager>.Instance.OnShareNyusin(tempRoomNum);
+					GameManager.Instance.OnShareNyusin(tempRoomNum);
 					break;
 				case 4:
-					SingletonMonoBehaviourFast<GameManager>.Instance.OnShareKaisin(tempRoomNum);
+					GameManager.Instance.OnShareKaisin(tempRoomNum);
 					break;
 				}
 				break;
@@ -1774,7 +1774,7 @@ public class Messanger : MonoBehaviour
 				break;
 			case 993:
 				Debug.Log("从头开始");
-				SingletonMonoBehaviourFast<GameManager>.Instance.ShowRetry(tempRoomNum);
+				GameManager.Instance.ShowRetry(tempRoomNum);
 				break;
 			}
 			KeyBoardMode(false);
@@ -1783,8 +1783,8 @@ public class Messanger : MonoBehaviour
 
 	public void OnReset()
 	{
-		SingletonMonoBehaviourFast<GameManager>.Instance.dialog.HideDialogContent();
-		SingletonMonoBehaviourFast<GameManager>.Instance.ShowRetry(tempRoomNum);
+		GameManager.Instance.dialog.HideDialogContent();
+		GameManager.Instance.ShowRetry(tempRoomNum);
 	}
 
 	public void OnProfile()
@@ -1795,7 +1795,7 @@ public class Messanger : MonoBehaviour
 			{
 				HideChoices();
 			}
-			SingletonMonoBehaviourFast<GameManager>.Instance.OnResetProfileDialog(tempRoomNum);
+			GameManager.Instance.OnResetProfileDialog(tempRoomNum);
 		}
 	}
 
@@ -1803,7 +1803,7 @@ public class Messanger : MonoBehaviour
 	{
 		if (!sendFlag)
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ShowImage(name);
+			GameManager.Instance.dialog.ShowImage(name);
 		}
 	}
 
@@ -1828,7 +1828,7 @@ public class Messanger : MonoBehaviour
 		{
 			blackBack.alpha = 0.9f;
 			blackBack.gameObject.SetActive(true);
-			gameClear.OnGameClear(progressType[tempRoomNum], SingletonMonoBehaviourFast<GameManager>.Instance.charaBalances[tempRoomNum], SingletonMonoBehaviourFast<GameManager>.Instance.charaMentals[tempRoomNum], SingletonMonoBehaviourFast<GameManager>.Instance.continueCounts[tempRoomNum]);
+			gameClear.OnGameClear(progressType[tempRoomNum], GameManager.Instance.charaBalances[tempRoomNum], GameManager.Instance.charaMentals[tempRoomNum], GameManager.Instance.continueCounts[tempRoomNum]);
 		}
 		else
 		{
@@ -1876,7 +1876,7 @@ public class Messanger : MonoBehaviour
 			if (!string.IsNullOrEmpty(text))
 			{
 				Debug.Log("InitChatData OnConfirmBannerNotify PreMessage : getName");
-				text = string.Format(text, SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(roomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(roomNum));
+				text = string.Format(text, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
 				string[] array = text.Split('@');
 				while (array.Length > num)
 				{
@@ -1894,7 +1894,7 @@ public class Messanger : MonoBehaviour
 			else
 			{
 				Debug.Log("InitChatData OnConfirmBannerNotify Message : getName");
-				chatManager.AddNotifyMessage(roomNum, string.Format(message[num3], SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(roomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(roomNum)));
+				chatManager.AddNotifyMessage(roomNum, string.Format(message[num3], GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum)));
 			}
 			num3++;
 		}
@@ -1907,7 +1907,7 @@ public class Messanger : MonoBehaviour
 			SetBadge(roomNum, num2 + num, message[num3 - 1]);
 		}
 		// The badge count is the number of pre-message bubbles plus the main messages.
-		SingletonMonoBehaviourFast<GameManager>.Instance.updateBadge(roomNum, num2 + num);
+		GameManager.Instance.updateBadge(roomNum, num2 + num);
 		return true;
 	}
 
@@ -1935,7 +1935,7 @@ public class Messanger : MonoBehaviour
 		}
 		else
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.HideHowto();
+			GameManager.Instance.dialog.HideHowto();
 		}
 		blackBack.alpha = 0.05f;
 		blackBack.gameObject.SetActive(true);
@@ -1962,13 +1962,13 @@ public class Messanger : MonoBehaviour
 			}
 			if (!string.IsNullOrEmpty(st))
 			{
-				string premessage = string.Format(st, SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(tempRoomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(tempRoomNum));
+				string premessage = string.Format(st, GameManager.Instance.getLastName(tempRoomNum), GameManager.Instance.getFirstName(tempRoomNum));
 				string[] pres = premessage.Split('@');
 				int p = 0;
 				while (pres.Length > p)
 				{
 					chatManager.AddMessage();
-					SingletonMonoBehaviourFast<GameManager>.Instance.se.TalkBalloonSE();
+					GameManager.Instance.se.TalkBalloonSE();
 					// The typing delay grows with text length. Example: 20 characters wait 1.5 s
 					// here, and 2.5 s at the 0.125 rate used for main messages.
 					writeWait = (float)pres[p].Length * 0.075f;
@@ -1992,13 +1992,13 @@ public class Messanger : MonoBehaviour
 			if (messageType != null && messageType[i] == 1)
 			{
 				chatManager.AddImageMessage(messages[i]);
-				SingletonMonoBehaviourFast<GameManager>.Instance.se.TalkBalloonSE();
+				GameManager.Instance.se.TalkBalloonSE();
 			}
 			else
 			{
-				string message = string.Format(messages[i], SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(tempRoomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(tempRoomNum));
+				string message = string.Format(messages[i], GameManager.Instance.getLastName(tempRoomNum), GameManager.Instance.getFirstName(tempRoomNum));
 				chatManager.AddMessage();
-				SingletonMonoBehaviourFast<GameManager>.Instance.se.TalkBalloonSE();
+				GameManager.Instance.se.TalkBalloonSE();
 				writeWait = (float)message.Length * 0.125f;
 				while (true)
 				{
@@ -2050,13 +2050,13 @@ public class Messanger : MonoBehaviour
 			string st = messagePres[0];
 			if (!string.IsNullOrEmpty(st))
 			{
-				string premessage = string.Format(st, SingletonMonoBehaviourFast<GameManager>.Instance.getLastName(tempRoomNum), SingletonMonoBehaviourFast<GameManager>.Instance.getFirstName(tempRoomNum));
+				string premessage = string.Format(st, GameManager.Instance.getLastName(tempRoomNum), GameManager.Instance.getFirstName(tempRoomNum));
 				string[] pres = premessage.Split('@');
 				int p = 0;
 				while (pres.Length > p)
 				{
 					chatManager.AddMessage();
-					SingletonMonoBehaviourFast<GameManager>.Instance.se.TalkBalloonSE();
+					GameManager.Instance.se.TalkBalloonSE();
 					writeWait = (float)pres[p].Length * 0.125f;
 					while (true)
 					{
@@ -2078,13 +2078,13 @@ public class Messanger : MonoBehaviour
 		// key built from the room and progressType.
 		if (progressType[tempRoomNum] <= 2)
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.SetEndingText(tempRoomNum, nowMessageData[tempRoomNum].message, EndingCompleteConfirm);
+			GameManager.Instance.dialog.SetEndingText(tempRoomNum, nowMessageData[tempRoomNum].message, EndingCompleteConfirm);
 		}
 		else
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.SetEndingText(tempRoomNum, string.Format("end{0}_{1}", tempRoomNum, progressType[tempRoomNum]), nowMessageData[tempRoomNum].message, EndingCompleteConfirm);
+			GameManager.Instance.dialog.SetEndingText(tempRoomNum, string.Format("end{0}_{1}", tempRoomNum, progressType[tempRoomNum]), nowMessageData[tempRoomNum].message, EndingCompleteConfirm);
 		}
-		SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(progressType[tempRoomNum]);
+		GameManager.Instance.bgm.PlayEndingBGM(progressType[tempRoomNum]);
 		setChoices();
 		KeyBoardMode(false);
 		yield return new WaitForSeconds(1.25f);
@@ -2097,9 +2097,9 @@ public class Messanger : MonoBehaviour
 		Debug.Log("EndingCompleteConfirm");
 		// When GameManager reports all endings done, the screen fades to the god-room ending.
 		// Otherwise the keyboard opens to show the ending menu.
-		if (SingletonMonoBehaviourFast<GameManager>.Instance.EndingComplete())
+		if (GameManager.Instance.EndingComplete())
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ScreenBlackFade(EndingSetting1, EndingSetting2);
+			GameManager.Instance.dialog.ScreenBlackFade(EndingSetting1, EndingSetting2);
 		}
 		else
 		{
@@ -2126,8 +2126,8 @@ public class Messanger : MonoBehaviour
 
 	private void EndingSetting2()
 	{
-		SingletonMonoBehaviourFast<GameManager>.Instance.dialog.OnReplyBannerNotify(5);
-		SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ShowEndDialog();
+		GameManager.Instance.dialog.OnReplyBannerNotify(5);
+		GameManager.Instance.dialog.ShowEndDialog();
 	}
 
 	/// <summary>
@@ -2139,18 +2139,18 @@ public class Messanger : MonoBehaviour
 	{
 		if (end == 0)
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.SetEndingText(chara, endingDatas[chara].messageDataArray[end].message, null);
-			SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(2);
+			GameManager.Instance.dialog.SetEndingText(chara, endingDatas[chara].messageDataArray[end].message, null);
+			GameManager.Instance.bgm.PlayEndingBGM(2);
 		}
 		else if (end == 3)
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.SetEndingText(chara, endingDatas[chara].messageDataArray[end].message, null);
-			SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(1);
+			GameManager.Instance.dialog.SetEndingText(chara, endingDatas[chara].messageDataArray[end].message, null);
+			GameManager.Instance.bgm.PlayEndingBGM(1);
 		}
 		else
 		{
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.SetEndingText(chara, string.Format("end{0}_{1}", chara, end + 2), endingDatas[chara].messageDataArray[end].message, null);
-			SingletonMonoBehaviourFast<GameManager>.Instance.bgm.PlayEndingBGM(end + 2);
+			GameManager.Instance.dialog.SetEndingText(chara, string.Format("end{0}_{1}", chara, end + 2), endingDatas[chara].messageDataArray[end].message, null);
+			GameManager.Instance.bgm.PlayEndingBGM(end + 2);
 		}
 	}
 
@@ -2160,7 +2160,7 @@ public class Messanger : MonoBehaviour
 		{
 			HideChoices();
 		}
-		SingletonMonoBehaviourFast<GameManager>.Instance.ShowRedoMovieDialog(tempRoomNum);
+		GameManager.Instance.ShowRedoMovieDialog(tempRoomNum);
 		movieBtn.SetActive(false);
 	}
 }

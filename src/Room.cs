@@ -46,7 +46,7 @@ public class Room : MonoBehaviour {
 
 	private void Start(){
 		// Ad columns are hidden at start when the device is offline or ads are turned off.
-		if(Application.internetReachability == NetworkReachability.NotReachable || !SingletonMonoBehaviourFast<GameManager>.Instance.adFlag){
+		if(Application.internetReachability == NetworkReachability.NotReachable || !GameManager.Instance.adFlag){
 			prColumn.SetActive(false);
 			telvovoColumn.SetActive(false);
 		}
@@ -73,7 +73,7 @@ public class Room : MonoBehaviour {
 		// refresh the promoted app.
 		if (godEndFlag && !godColumn.gameObject.activeSelf) {
 			Debug.Log ("RoomEnding");
-			GameManager gm = SingletonMonoBehaviourFast<GameManager>.Instance;
+			GameManager gm = GameManager.Instance;
 			godColumn.setText(string.Format("{0}日\n{1}次\n{2}次\n{3}/5\n{4}次\n{5}次      ", gm.loginDay, gm.timeItemUse, gm.hintItemUse, gm.friendCount, gm.continueCount, gm.retryCount));
 			godColumn.gameObject.SetActive(true);
 			roomTable.Reposition();
@@ -118,7 +118,7 @@ public class Room : MonoBehaviour {
 			return;
 		}
 		godFlag = true;
-		SingletonMonoBehaviourFast<GameManager>.Instance.dialog.OnReplyBannerNotify (5);
+		GameManager.Instance.dialog.OnReplyBannerNotify (5);
 	}
 
 	public void HideGodRoom(){
@@ -142,13 +142,13 @@ public class Room : MonoBehaviour {
 	public void ShowGodChat(){
 		if (godFlag) {
 			HideGodRoom ();
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ShowMovieItemConfirm ();
+			GameManager.Instance.dialog.ShowMovieItemConfirm ();
 		} else {
 			if (godEndFlag) {
 				// Cleared before HideGodRoom so a second tap cannot start the ending twice.
 				godEndFlag = false;
 				HideGodRoom ();
-				SingletonMonoBehaviourFast<GameManager>.Instance.EndingStart ();
+				GameManager.Instance.EndingStart ();
 			}
 		}
 	}
@@ -174,9 +174,9 @@ public class Room : MonoBehaviour {
 			// count, which must be read before updateBadge overwrites it.
 			totalBadge += badge;
 		} else {
-			totalBadge -= SingletonMonoBehaviourFast<GameManager>.Instance.getBadgeCount (roomNum);
+			totalBadge -= GameManager.Instance.getBadgeCount (roomNum);
 		}
-		SingletonMonoBehaviourFast<GameManager>.Instance.updateBadge (roomNum, badge);
+		GameManager.Instance.updateBadge (roomNum, badge);
 		if (totalBadge > 0) {
 			tabBadge.alpha = 1;
 			tabBadgeLB.text = totalBadge.ToString();

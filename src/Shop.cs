@@ -59,9 +59,9 @@ public class Shop : MonoBehaviour {
 	void Start () {
 		// Start on the free tab before the item-count delegates can fire.
 		OnFree ();
-		SingletonMonoBehaviourFast<GameManager>.Instance.addDelegateHintItem(UpdateHintItemCount);
-		SingletonMonoBehaviourFast<GameManager>.Instance.addDelegateTimeItemCure(UpdateTimeItemCureCount);
-		SingletonMonoBehaviourFast<GameManager>.Instance.addDelegateTimeItemMax (UpdateTimeItemMaxCount);
+		GameManager.Instance.addDelegateHintItem(UpdateHintItemCount);
+		GameManager.Instance.addDelegateTimeItemCure(UpdateTimeItemCureCount);
+		GameManager.Instance.addDelegateTimeItemMax (UpdateTimeItemMaxCount);
 		restoreBtn.SetActive (false);
 	}
 
@@ -104,13 +104,13 @@ public class Shop : MonoBehaviour {
 		switch (nameNum) {
 		case 0:
 			// Items 0 and 1 pass a fixed 10. Item 2 passes timeItemLimit instead.
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ShowBuyItem(nameNum, 10);
+			GameManager.Instance.dialog.ShowBuyItem(nameNum, 10);
 			break;
 		case 1:
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ShowBuyItem(nameNum, 10);
+			GameManager.Instance.dialog.ShowBuyItem(nameNum, 10);
 			break;
 		case 2:
-			SingletonMonoBehaviourFast<GameManager>.Instance.dialog.ShowBuyItem(nameNum, SingletonMonoBehaviourFast<GameManager>.Instance.timeItemLimit);
+			GameManager.Instance.dialog.ShowBuyItem(nameNum, GameManager.Instance.timeItemLimit);
 			break;
 		}
 	}
