@@ -560,54 +560,54 @@ public class Messanger : MonoBehaviour
 
 	public void OnConfirm()
 	{
-		bool flag = false;
+		bool changeFlag = false;
 		if (firstInput.label.text != firstInput.defaultText)
 		{
-			flag = true;
+			changeFlag = true;
 			Debug.Log("名字有变更 ");
 		}
 		if (lastInput.label.text != lastInput.defaultText)
 		{
-			flag = true;
+			changeFlag = true;
 			Debug.Log("姓氏有变更 ");
 		}
 		// The enabled button is the one not chosen, so maleBtn enabled means 1, matching maleNum
 		// from ChangeMaleButtons.
 		if ((maleBtn.isEnabled ? 1 : 0) != GameManager.Instance.getMaleNum())
 		{
-			flag = true;
+			changeFlag = true;
 			Debug.Log("性别有变更  ");
 		}
-		okBtn.isEnabled = flag;
+		okBtn.isEnabled = changeFlag;
 	}
 
 	public void OnSubmit()
 	{
-		string text;
+		string first;
 		// Names are cut to their first 4 characters. Example: a 6-character name keeps its first
 		// 4.
 		if (firstInput.label.text.Length >= 4)
 		{
-			text = firstInput.label.text.Substring(0, 4);
+			first = firstInput.label.text.Substring(0, 4);
 		}
 		else
 		{
-			text = firstInput.label.text;
+			first = firstInput.label.text;
 		}
-		string text2;
+		string last;
 		if (lastInput.label.text.Length >= 4)
 		{
-			text2 = lastInput.label.text.Substring(0, 4);
+			last = lastInput.label.text.Substring(0, 4);
 		}
 		else
 		{
-			text2 = lastInput.label.text;
+			last = lastInput.label.text;
 		}
 		// Empty names are never saved. The OK button is disabled either way.
-		if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(text2) && GameManager.Instance.saveMySetting(text, text2, maleNum))
+		if (!string.IsNullOrEmpty(first) && !string.IsNullOrEmpty(last) && GameManager.Instance.saveMySetting(first, last, maleNum))
 		{
-			ChangeMyNames(text, text2);
-			ChangeDefalutText(text, text2);
+			ChangeMyNames(first, last);
+			ChangeDefalutText(first, last);
 		}
 		okBtn.isEnabled = false;
 	}
@@ -693,11 +693,11 @@ public class Messanger : MonoBehaviour
 		{
 			animeFlag = true;
 			// The pressed button's name must be the room number as digits, or int.Parse throws.
-			int num = int.Parse(UIButton.current.name);
-			Debug.Log("ShowChat : " + num);
+			int roomNum = int.Parse(UIButton.current.name);
+			Debug.Log("ShowChat : " + roomNum);
 			topButtons.SetActive(false);
 			chatTableTrans.parent.gameObject.SetActive(true);
-			OnShowTalkRoom(num);
+			OnShowTalkRoom(roomNum);
 			cBackBtn.SetActive(true);
 			if (cOpenSeq == null)
 			{
@@ -840,54 +840,54 @@ public class Messanger : MonoBehaviour
 	private void InitChatData(int roomNum, int badge, int mSaveCount, int cSaveCount)
 	{
 		chatManager.ShowChatRoomSetting(roomNum);
-		int num = 0;
-		string[] array = null;
-		string[] array2 = null;
-		int[] array3 = null;
-		string text = null;
+		int messageNum = 0;
+		string[] messagePres = null;
+		string[] messages = null;
+		int[] messageType = null;
+		string choiceText = null;
 		nowID[roomNum] = 0;
 		progressType[roomNum] = 0;
 		// While a reply is pending, the last saved message has not arrived yet. Its text is not
 		// shown, and the badge shows the last choice instead.
-		bool flag = GameManager.Instance.charaWaitsFlag[roomNum];
-		while (num < mSaveCount)
+		bool waitFlag = GameManager.Instance.charaWaitsFlag[roomNum];
+		while (messageNum < mSaveCount)
 		{
-			nowID[roomNum] = GameManager.Instance.getMessageID(roomNum, num);
+			nowID[roomNum] = GameManager.Instance.getMessageID(roomNum, messageNum);
 			if (nowID[roomNum] < maxNum[roomNum])
 			{
 				nowMessageData[roomNum] = messageDatas[roomNum].messageDataArray[nowID[roomNum]];
-				if (flag && num == mSaveCount - 1)
+				if (waitFlag && messageNum == mSaveCount - 1)
 				{
 					Debug.Log("受信待ちのためまだ表示しない");
 				}
 				else
 				{
-					array = nowMessageData[roomNum].messagePre;
-					array2 = nowMessageData[roomNum].message;
-					array3 = nowMessageData[roomNum].messageType;
-					if (array != null)
+					messagePres = nowMessageData[roomNum].messagePre;
+					messages = nowMessageData[roomNum].message;
+					messageType = nowMessageData[roomNum].messageType;
+					if (messagePres != null)
 					{
-						string text2;
+						string preText;
 						// A single messagePre entry is shared. Several entries are indexed by the
 						// previous choice, so selectNum must be restored before the next step uses
 						// it.
-						if (array.Length == 1)
+						if (messagePres.Length == 1)
 						{
-							text2 = array[0];
+							preText = messagePres[0];
 						}
 						else
 						{
-							text2 = array[selectNum[roomNum]];
+							preText = messagePres[selectNum[roomNum]];
 						}
-						if (!string.IsNullOrEmpty(text2))
+						if (!string.IsNullOrEmpty(preText))
 						{
 							// Format arguments {0} and {1} are the last and first name.
-							text2 = string.Format(text2, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
+							preText = string.Format(preText, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
 							// '@' splits one text into several chat bubbles.
-							string[] array4 = text2.Split('@');
-							for (int i = 0; i < array4.Length; i++)
+							string[] pres = preText.Split('@');
+							for (int i = 0; i < pres.Length; i++)
 							{
-								chatManager.AddMessage(array4[i]);
+								chatManager.AddMessage(pres[i]);
 							}
 						}
 						if (nowMessageData[roomNum].waitTime != null)
@@ -898,28 +898,28 @@ public class Messanger : MonoBehaviour
 							}
 							else
 							{
-								waitTime[roomNum] = nowMessageData[roomNum].waitTime[(num < cSaveCount) ? GameManager.Instance.getChatChoicesNum(roomNum, num) : selectNum[roomNum]];
+								waitTime[roomNum] = nowMessageData[roomNum].waitTime[(messageNum < cSaveCount) ? GameManager.Instance.getChatChoicesNum(roomNum, messageNum) : selectNum[roomNum]];
 							}
 						}
 					}
-					for (int j = 0; j < array2.Length; j++)
+					for (int j = 0; j < messages.Length; j++)
 					{
 						// messageType 1 marks the message as an image name instead of text.
-						if (array3 != null && array3[j] == 1)
+						if (messageType != null && messageType[j] == 1)
 						{
-							chatManager.AddImageMessage(array2[j]);
+							chatManager.AddImageMessage(messages[j]);
 						}
 						else
 						{
-							string message = string.Format(array2[j], GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
+							string message = string.Format(messages[j], GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
 							chatManager.AddMessage(message);
 						}
 					}
-					if (num < cSaveCount)
+					if (messageNum < cSaveCount)
 					{
-						selectNum[roomNum] = GameManager.Instance.getChatChoicesNum(roomNum, num);
-						text = nowMessageData[roomNum].choices[selectNum[roomNum]];
-						chatManager.AddChoices(text);
+						selectNum[roomNum] = GameManager.Instance.getChatChoicesNum(roomNum, messageNum);
+						choiceText = nowMessageData[roomNum].choices[selectNum[roomNum]];
+						chatManager.AddChoices(choiceText);
 					}
 				}
 			}
@@ -928,44 +928,44 @@ public class Messanger : MonoBehaviour
 				// A saved id past the story means an ending was reached. Its text is shown and
 				// replay stops there, so later saved entries are ignored.
 				nowMessageData[roomNum] = endingDatas[roomNum].messageDataArray[nowID[roomNum] - maxNum[roomNum]];
-				array = nowMessageData[roomNum].messagePre;
-				if (array != null)
+				messagePres = nowMessageData[roomNum].messagePre;
+				if (messagePres != null)
 				{
-					string text3;
-					if (array.Length == 1)
+					string preText;
+					if (messagePres.Length == 1)
 					{
-						text3 = array[0];
+						preText = messagePres[0];
 					}
 					else
 					{
-						text3 = array[selectNum[roomNum]];
+						preText = messagePres[selectNum[roomNum]];
 					}
-					if (!string.IsNullOrEmpty(text3))
+					if (!string.IsNullOrEmpty(preText))
 					{
-						text3 = string.Format(text3, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
-						string[] array5 = text3.Split('@');
-						for (int k = 0; k < array5.Length; k++)
+						preText = string.Format(preText, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
+						string[] pres = preText.Split('@');
+						for (int k = 0; k < pres.Length; k++)
 						{
-							chatManager.AddMessage(array5[k]);
+							chatManager.AddMessage(pres[k]);
 						}
 					}
 				}
 				SetEnding(roomNum, nowID[roomNum] - maxNum[roomNum]);
 				return;
 			}
-			num++;
+			messageNum++;
 		}
-		if (flag)
+		if (waitFlag)
 		{
-			SetBadge(roomNum, badge, text);
+			SetBadge(roomNum, badge, choiceText);
 		}
-		else if (array3 != null && array3[array2.Length - 1] == 1)
+		else if (messageType != null && messageType[messages.Length - 1] == 1)
 		{
 			SetBadge(roomNum, badge, "收到图片。     ");
 		}
 		else
 		{
-			SetBadge(roomNum, badge, array2[array2.Length - 1]);
+			SetBadge(roomNum, badge, messages[messages.Length - 1]);
 		}
 	}
 
@@ -1018,17 +1018,17 @@ public class Messanger : MonoBehaviour
 	/// </summary>
 	private void ConfirmWaitCount()
 	{
-		int num = GameManager.Instance.charaWaits[tempRoomNum];
-		waitLB.text = string.Format("{0:D2}:{1:D2}", num / 60, num % 60);
-		waitSP.fillAmount = 1f - (float)num / waitTime[tempRoomNum];
+		int wait = GameManager.Instance.charaWaits[tempRoomNum];
+		waitLB.text = string.Format("{0:D2}:{1:D2}", wait / 60, wait % 60);
+		waitSP.fillAmount = 1f - (float)wait / waitTime[tempRoomNum];
 		timeItemWaitLB.text = GameManager.Instance.timeItemCount.ToString();
 	}
 
 	private void SetBadge(int roomNum, int badge, string text)
 	{
 		Debug.Log("InitChatData SetBadge : getName");
-		string text2 = string.Format(text, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
-		room.RoomNotifycation(roomNum, badge, text2);
+		string badgeText = string.Format(text, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
+		room.RoomNotifycation(roomNum, badge, badgeText);
 	}
 
 	private void SaveEnding(int roomNum, int endingNum)
@@ -1045,40 +1045,40 @@ public class Messanger : MonoBehaviour
 		}
 		else
 		{
-			int num;
+			int percent;
 			// The score is measured from whichever gauge end was reached. Example: balance 0.15
 			// scores round((1 - 0.15) * 100) = 85, and 0.9 scores 90. A balance between the two
 			// limits always scores 50.
 			if (balanceSP.fillAmount <= 0.2f)
 			{
-				num = Mathf.RoundToInt((1f - GameManager.Instance.charaBalances[roomNum]) * 100f);
+				percent = Mathf.RoundToInt((1f - GameManager.Instance.charaBalances[roomNum]) * 100f);
 			}
 			else if (balanceSP.fillAmount >= 0.8f)
 			{
-				num = Mathf.RoundToInt(GameManager.Instance.charaBalances[roomNum] * 100f);
+				percent = Mathf.RoundToInt(GameManager.Instance.charaBalances[roomNum] * 100f);
 			}
 			else
 			{
-				num = 50;
+				percent = 50;
 			}
 			// The first time an ending is reached it is unlocked. Later runs only update the
 			// stored score when GameManager accepts the new one.
-			if (GameManager.Instance.OnEndingAnLockConfirm(roomNum, endingNum, num))
+			if (GameManager.Instance.OnEndingAnLockConfirm(roomNum, endingNum, percent))
 			{
-				friend.EndingAnLock(roomNum, endingNum, num);
+				friend.EndingAnLock(roomNum, endingNum, percent);
 			}
-			else if (GameManager.Instance.OnEndingUpdate(roomNum, endingNum, num))
+			else if (GameManager.Instance.OnEndingUpdate(roomNum, endingNum, percent))
 			{
-				friend.EndingUpdate(roomNum, endingNum, num);
+				friend.EndingUpdate(roomNum, endingNum, percent);
 			}
 		}
 	}
 
-	private void SetEnding(int roomNum, int num)
+	private void SetEnding(int roomNum, int endingNum)
 	{
 		// progressType after an ending is 2, 3 or 4 for endings 0, 1 and 2. Any other ending
 		// number, including 3, gives 1, which marks game over.
-		switch (num)
+		switch (endingNum)
 		{
 		case 0:
 			progressType[roomNum] = 2;
@@ -1185,33 +1185,33 @@ public class Messanger : MonoBehaviour
 
 	private void setChoices()
 	{
-		string[] array = null;
+		string[] choices = null;
 		// On the final choice only one button shows, chosen by balance. At or below 0.2 it is
 		// choice 2, at or above 0.8 choice 1, otherwise choice 0. This only happens while mental
 		// is above 0.
 		if (nowID[tempRoomNum] == maxNum[tempRoomNum] - 1 && GameManager.Instance.charaMentals[tempRoomNum] > 0f)
 		{
 			Debug.Log("最終選択パラメーターに応じてひとつ表示");
-			array = nowMessageData[tempRoomNum].choices;
-			float num = GameManager.Instance.charaBalances[tempRoomNum];
+			choices = nowMessageData[tempRoomNum].choices;
+			float balance = GameManager.Instance.charaBalances[tempRoomNum];
 			// These limits must match SaveEnding. There the score also switches at 0.2 and 0.8.
-			if (num <= 0.2f)
+			if (balance <= 0.2f)
 			{
-				choiceLBs[2].text = array[2];
+				choiceLBs[2].text = choices[2];
 				choiceLBs[2].transform.parent.gameObject.SetActive(true);
 				choiceLBs[0].transform.parent.gameObject.SetActive(false);
 				choiceLBs[1].transform.parent.gameObject.SetActive(false);
 			}
-			else if (num >= 0.8f)
+			else if (balance >= 0.8f)
 			{
-				choiceLBs[1].text = array[1];
+				choiceLBs[1].text = choices[1];
 				choiceLBs[1].transform.parent.gameObject.SetActive(true);
 				choiceLBs[0].transform.parent.gameObject.SetActive(false);
 				choiceLBs[2].transform.parent.gameObject.SetActive(false);
 			}
 			else
 			{
-				choiceLBs[0].text = array[0];
+				choiceLBs[0].text = choices[0];
 				choiceLBs[0].transform.parent.gameObject.SetActive(true);
 				choiceLBs[1].transform.parent.gameObject.SetActive(false);
 				choiceLBs[2].transform.parent.gameObject.SetActive(false);
@@ -1219,23 +1219,23 @@ public class Messanger : MonoBehaviour
 		}
 		else
 		{
-			array = nowMessageData[tempRoomNum].choices;
+			choices = nowMessageData[tempRoomNum].choices;
 			Debug.Log("普通の選択肢表示");
-			float[] mValue = nowMessageData[tempRoomNum].mValue;
+			float[] mValues = nowMessageData[tempRoomNum].mValue;
 			// Three buttons exist, so any choices past the third are never shown.
 			for (int i = 0; i < 3; i++)
 			{
-				if (array.Length > i)
+				if (choices.Length > i)
 				{
 					// An mValue of -1 or lower ends the story straight away, so the warning effect
 					// and sound mark that choice before it is picked.
-					if (mValue != null && mValue[i] <= -1f)
+					if (mValues != null && mValues[i] <= -1f)
 					{
 						Debug.Log("注意エフェクト : 表示");
 						effectSP.SetActive(true);
 						GameManager.Instance.se.BadEndSE();
 					}
-					choiceLBs[i].text = array[i];
+					choiceLBs[i].text = choices[i];
 					choiceLBs[i].transform.parent.gameObject.SetActive(true);
 				}
 				else
@@ -1325,7 +1325,7 @@ public class Messanger : MonoBehaviour
 				keyBoard.DOLocalMoveY(350f, 0.25f).OnComplete(delegate
 				{
 					openFlag = true;
-				}).Play<Tweener>();
+				}).Play();
 			}
 		}
 	}
@@ -1386,37 +1386,37 @@ public class Messanger : MonoBehaviour
 		Debug.Log("count : " + count);
 		for (int i = 0; i < count; i++)
 		{
-			float num = nowMessageData[tempRoomNum].eValue[i];
-			float value = nowMessageData[tempRoomNum].mValue[i];
-			if (num == 0f)
+			float balanceValue = nowMessageData[tempRoomNum].eValue[i];
+			float mentalValue = nowMessageData[tempRoomNum].mValue[i];
+			if (balanceValue == 0f)
 			{
 				goodMarks[i].spriteName = "clear";
 			}
-			else if (num > 0f)
+			else if (balanceValue > 0f)
 			{
 				// A change of exactly 0.05 uses the small mark, and any other size uses the large
 				// one. This depends on the data holding that exact float.
-				goodMarks[i].spriteName = ((num != 0.05f) ? "good_s_02" : "good_s_01");
+				goodMarks[i].spriteName = ((balanceValue != 0.05f) ? "good_s_02" : "good_s_01");
 			}
 			else
 			{
-				goodMarks[i].spriteName = ((num != -0.05f) ? "good_k_02" : "good_k_01");
+				goodMarks[i].spriteName = ((balanceValue != -0.05f) ? "good_k_02" : "good_k_01");
 			}
-			if (value == 0f)
+			if (mentalValue == 0f)
 			{
 				mentalMarks[i].spriteName = "clear";
 			}
-			else if (value > 0f)
+			else if (mentalValue > 0f)
 			{
-				mentalMarks[i].spriteName = ((value != 0.05f) ? "mental_plus_2" : "mental_plus_1");
+				mentalMarks[i].spriteName = ((mentalValue != 0.05f) ? "mental_plus_2" : "mental_plus_1");
 			}
-			else if (value == -1f)
+			else if (mentalValue == -1f)
 			{
 				mentalMarks[i].spriteName = "bad_icon";
 			}
 			else
 			{
-				mentalMarks[i].spriteName = ((value != -0.05f) ? "mental_minus_2" : "mental_minus_1");
+				mentalMarks[i].spriteName = ((mentalValue != -0.05f) ? "mental_minus_2" : "mental_minus_1");
 			}
 			goodMarks[i].MakePixelPerfect();
 			mentalMarks[i].MakePixelPerfect();
@@ -1453,7 +1453,7 @@ public class Messanger : MonoBehaviour
 		keyBoard.DOLocalMoveY(0f, 0.2f).OnComplete(delegate
 		{
 			openFlag = false;
-		}).Play<Tweener>();
+		}).Play();
 	}
 
 	public void OnChoice()
@@ -1461,16 +1461,16 @@ public class Messanger : MonoBehaviour
 		// Choice button names must be the digits 0 to 2 so that they index choices.
 		selectNum[tempRoomNum] = int.Parse(UIButton.current.name);
 		Debug.Log("選択番号 : " + selectNum[tempRoomNum]);
-		int num;
+		int nextID;
 		// A choice with one nextId leads to the same message whatever was picked; with several,
 		// nextId is indexed by the chosen button.
 		if (nowMessageData[tempRoomNum].nextId.Length > 1)
 		{
-			num = nowMessageData[tempRoomNum].nextId[selectNum[tempRoomNum]];
+			nextID = nowMessageData[tempRoomNum].nextId[selectNum[tempRoomNum]];
 		}
 		else
 		{
-			num = nowMessageData[tempRoomNum].nextId[0];
+			nextID = nowMessageData[tempRoomNum].nextId[0];
 		}
 		HideChoices();
 		// Message ids below maxNum index messageDatas. Ids from maxNum up index endingDatas at id
@@ -1485,104 +1485,104 @@ public class Messanger : MonoBehaviour
 			{
 				effectSP.SetActive(false);
 			}
-			string text = nowMessageData[tempRoomNum].choices[selectNum[tempRoomNum]];
+			string choiceText = nowMessageData[tempRoomNum].choices[selectNum[tempRoomNum]];
 			GameManager.Instance.addChatChoicesNum(tempRoomNum, selectNum[tempRoomNum]);
-			chatManager.AddChoices(text);
+			chatManager.AddChoices(choiceText);
 			GameManager.Instance.se.TalkBalloonSE();
-			SetBadge(tempRoomNum, 0, text);
+			SetBadge(tempRoomNum, 0, choiceText);
 			// The last story message is the final choice. Its nextId already points into
 			// endingDatas, so no gauges change and the ending is saved and played at once.
 			if (nowID[tempRoomNum] == maxNum[tempRoomNum] - 1)
 			{
 				Debug.Log("最終選択");
-				// Example: with maxNum 40 and num 42, this loads ending entry 2, which SaveEnding
+				// Example: with maxNum 40 and nextID 42, this loads ending entry 2, which SaveEnding
 				// treats as ending number 2.
-				nowMessageData[tempRoomNum] = endingDatas[tempRoomNum].messageDataArray[num - maxNum[tempRoomNum]];
-				nowID[tempRoomNum] = num;
-				GameManager.Instance.addChatMessageID(tempRoomNum, num);
+				nowMessageData[tempRoomNum] = endingDatas[tempRoomNum].messageDataArray[nextID - maxNum[tempRoomNum]];
+				nowID[tempRoomNum] = nextID;
+				GameManager.Instance.addChatMessageID(tempRoomNum, nextID);
 				SaveEnding(tempRoomNum, nowID[tempRoomNum] - maxNum[tempRoomNum]);
 				KeyBoardMode(true);
 				StartCoroutine("EndReplyMessage");
 			}
 			else
 			{
-				Debug.Log("结局      :       " + text);
-				Debug.Log("结局前NextID :     " + num);
+				Debug.Log("结局      :       " + choiceText);
+				Debug.Log("结局前NextID :     " + nextID);
 				choiceAnimeFlag = true;
 				// eValue moves the balance gauge and mValue the mental gauge. Both come from the
 				// same choice index, so both arrays need at least as many entries as there are
 				// choices.
-				float num2 = nowMessageData[tempRoomNum].eValue[selectNum[tempRoomNum]];
-				float num3 = nowMessageData[tempRoomNum].mValue[selectNum[tempRoomNum]];
+				float balanceChange = nowMessageData[tempRoomNum].eValue[selectNum[tempRoomNum]];
+				float mentalChange = nowMessageData[tempRoomNum].mValue[selectNum[tempRoomNum]];
 				float nowBalance = balanceSP.fillAmount;
 				// Example: balance 0.75 with eValue 0.1 gives 0.85. Balance 0.95 with eValue 0.1
 				// clamps to 1, not 1.05.
-				float num4 = Mathf.Clamp01(nowBalance + num2);
+				float newBalance = Mathf.Clamp01(nowBalance + balanceChange);
 				float nowMental = mentalSP.fillAmount;
-				float num5 = Mathf.Clamp01(nowMental + num3);
+				float newMental = Mathf.Clamp01(nowMental + mentalChange);
 				// A mental result at or below 0.01, not exactly 0, counts as empty. This lets
 				// float rounding from repeated small steps still reach the bad ending.
-				bool flag = 0.01f >= num5;
-				// num6 picks which side label grows: 0 is no change, 1 is a gain on the left, 2 is
-				// a gain on the right.
-				int num6;
-				if (num2 >= 0f)
+				bool emptyFlag = 0.01f >= newMental;
+				// growSide picks which side label grows: 0 is no change, 1 is a gain on the left, 2
+				// is a gain on the right.
+				int growSide;
+				if (balanceChange >= 0f)
 				{
-					if (num2 == 0f)
+					if (balanceChange == 0f)
 					{
-						num6 = 0;
+						growSide = 0;
 					}
 					else
 					{
-						num6 = 1;
+						growSide = 1;
 					}
-					lValue.text = string.Format("{0}\n(+{1})", num4.ToString("P0"), num2.ToString("P0"));
+					lValue.text = string.Format("{0}\n(+{1})", newBalance.ToString("P0"), balanceChange.ToString("P0"));
 					// The two sides always add up to 100%, so the right side shows the opposite of
 					// the left side's change.
-					rValue.text = string.Format("{0}\n(-{1})", (1f - num4).ToString("P0"), num2.ToString("P0"));
+					rValue.text = string.Format("{0}\n(-{1})", (1f - newBalance).ToString("P0"), balanceChange.ToString("P0"));
 				}
 				else
 				{
-					num6 = 2;
+					growSide = 2;
 					// The sign is already carried by the format text, so the shown amount uses the
 					// absolute value.
-					num2 = Mathf.Abs(num2);
-					lValue.text = string.Format("{0}\n(-{1})", num4.ToString("P0"), num2.ToString("P0"));
-					rValue.text = string.Format("{0}\n(+{1})", (1f - num4).ToString("P0"), num2.ToString("P0"));
+					balanceChange = Mathf.Abs(balanceChange);
+					lValue.text = string.Format("{0}\n(-{1})", newBalance.ToString("P0"), balanceChange.ToString("P0"));
+					rValue.text = string.Format("{0}\n(+{1})", (1f - newBalance).ToString("P0"), balanceChange.ToString("P0"));
 				}
 				bool mentalPlus;
-				if (num3 >= 0f)
+				if (mentalChange >= 0f)
 				{
 					mentalPlus = true;
-					mValue.text = string.Format("{0}\n(+{1})", num5.ToString("P0"), num3.ToString("P0"));
+					mValue.text = string.Format("{0}\n(+{1})", newMental.ToString("P0"), mentalChange.ToString("P0"));
 				}
 				else
 				{
 					mentalPlus = false;
-					num3 = Mathf.Abs(num3);
-					mValue.text = string.Format("{0}\n(-{1})", num5.ToString("P0"), num3.ToString("P0"));
+					mentalChange = Mathf.Abs(mentalChange);
+					mValue.text = string.Format("{0}\n(-{1})", newMental.ToString("P0"), mentalChange.ToString("P0"));
 				}
-				if (flag)
+				if (emptyFlag)
 				{
-					Debug.Log("changeValueM : " + num3);
-					GameManager.Instance.setStates(tempRoomNum, num4, num5);
-					// num3 is now the absolute value, so 1 means the choice had mValue -1. That
+					Debug.Log("changeValueM : " + mentalChange);
+					GameManager.Instance.setStates(tempRoomNum, newBalance, newMental);
+					// mentalChange is now the absolute value, so 1 means the choice had mValue -1. That
 					// choice's own nextId then picks the ending. Any other drop to empty uses the
 					// last entry of endingDatas instead.
-					if (num3 == 1f)
+					if (mentalChange == 1f)
 					{
 						Debug.Log("即エンド");
-						nowMessageData[tempRoomNum] = endingDatas[tempRoomNum].messageDataArray[num - maxNum[tempRoomNum]];
+						nowMessageData[tempRoomNum] = endingDatas[tempRoomNum].messageDataArray[nextID - maxNum[tempRoomNum]];
 					}
 					else
 					{
 						Debug.Log("情绪0结局   ");
 						// The mental-zero ending must be the last entry of endingDatas. Example:
-						// with 4 endings and maxNum 40, num becomes 43.
-						int num7 = endingDatas[tempRoomNum].messageDataArray.Length - 1;
-						num = maxNum[tempRoomNum] + num7;
-						nowMessageData[tempRoomNum] = endingDatas[tempRoomNum].messageDataArray[num7];
-						Debug.Log("情绪0结局      " + num);
+						// with 4 endings and maxNum 40, nextID becomes 43.
+						int lastEnding = endingDatas[tempRoomNum].messageDataArray.Length - 1;
+						nextID = maxNum[tempRoomNum] + lastEnding;
+						nowMessageData[tempRoomNum] = endingDatas[tempRoomNum].messageDataArray[lastEnding];
+						Debug.Log("情绪0结局      " + nextID);
 					}
 					// Both empty-mental paths are saved as ending 3, which SaveEnding and
 					// SetEnding treat as the bad ending.
@@ -1590,27 +1590,27 @@ public class Messanger : MonoBehaviour
 				}
 				else
 				{
-					int num8;
+					int waitIndex;
 					// waitTime follows the same rule as nextId: one entry is shared, several are
 					// indexed by the choice.
 					if (nowMessageData[tempRoomNum].waitTime.Length > 1)
 					{
-						num8 = selectNum[tempRoomNum];
+						waitIndex = selectNum[tempRoomNum];
 					}
 					else
 					{
-						num8 = 0;
+						waitIndex = 0;
 					}
-					waitTime[tempRoomNum] = nowMessageData[tempRoomNum].waitTime[num8];
+					waitTime[tempRoomNum] = nowMessageData[tempRoomNum].waitTime[waitIndex];
 					// This saves the gauges and the wait before the next message. The reply then
 					// arrives only after the timed wait, and the wait keyboard shows until then.
-					GameManager.Instance.setStates(tempRoomNum, num4, num5, waitTime[tempRoomNum]);
-					nowMessageData[tempRoomNum] = messageDatas[tempRoomNum].messageDataArray[num];
+					GameManager.Instance.setStates(tempRoomNum, newBalance, newMental, waitTime[tempRoomNum]);
+					nowMessageData[tempRoomNum] = messageDatas[tempRoomNum].messageDataArray[nextID];
 				}
 				// The id is stored on both paths, so a reload through InitChatData reaches the
 				// same message or ending.
-				nowID[tempRoomNum] = num;
-				GameManager.Instance.addChatMessageID(tempRoomNum, num);
+				nowID[tempRoomNum] = nextID;
+				GameManager.Instance.addChatMessageID(tempRoomNum, nextID);
 				Sequence sequence = DOTween.Sequence();
 				sequence.Append(addPtLB.transform.DOLocalMoveY(30f, 0.75f).OnComplete(delegate
 				{
@@ -1633,22 +1633,22 @@ public class Messanger : MonoBehaviour
 				}, 0.5f, 0.5f));
 				// Gauge tweens are only added for values that changed, so no sound plays for a
 				// zero change.
-				if (num2 != 0f)
+				if (balanceChange != 0f)
 				{
 					sequence.Append(DOTween.To(() => nowBalance, delegate(float value)
 					{
 						balanceSP.fillAmount = value;
-					}, num4, 1.2f).OnStart(delegate
+					}, newBalance, 1.2f).OnStart(delegate
 					{
 						GameManager.Instance.se.GaugeUPSE();
 					}));
 				}
-				if (num3 != 0f)
+				if (mentalChange != 0f)
 				{
 					sequence.Append(DOTween.To(() => nowMental, delegate(float value)
 					{
 						mentalSP.fillAmount = value;
-					}, num5, 1.2f).OnStart(delegate
+					}, newMental, 1.2f).OnStart(delegate
 					{
 						if (mentalPlus)
 						{
@@ -1664,7 +1664,7 @@ public class Messanger : MonoBehaviour
 				{
 					stateLBFrame.alpha = value;
 				}, 1f, 0.75f).SetEase(Ease.InOutBack));
-				switch (num6)
+				switch (growSide)
 				{
 				case 0:
 					sequence.Join(left.transform.DOScale(1.1f, 0.75f).SetEase(Ease.InOutBack));
@@ -1698,7 +1698,7 @@ public class Messanger : MonoBehaviour
 				{
 					// When mental is empty, the ending text plays at once. sendFlag then stays
 					// true until EndReplyMessage clears it.
-					if (flag)
+					if (emptyFlag)
 					{
 						StartCoroutine("EndReplyMessage");
 					}
@@ -1735,10 +1735,10 @@ public class Messanger : MonoBehaviour
 		}
 		else
 		{
-			Debug.Log("エンディング後NextID : " + num);
+			Debug.Log("エンディング後NextID : " + nextID);
 			// After an ending, the nextId values are menu codes, not message ids. The 98x codes
 			// retry or continue, and the 99x codes share, replay or restart.
-			switch (num)
+			switch (nextID)
 			{
 			case 981:
 				Debug.Log("動画continue");
@@ -1858,56 +1858,56 @@ public class Messanger : MonoBehaviour
 		string[] messagePre = nowMessageData[roomNum].messagePre;
 		string[] message = nowMessageData[roomNum].message;
 		int[] messageType = nowMessageData[roomNum].messageType;
-		int num = 0;
-		int num2 = message.Length;
-		int num3 = 0;
-		Debug.Log("其他聊天室:      " + num2);
+		int preCount = 0;
+		int messageCount = message.Length;
+		int i = 0;
+		Debug.Log("其他聊天室:      " + messageCount);
 		if (messagePre != null)
 		{
-			string text;
+			string preText;
 			if (messagePre.Length == 1)
 			{
-				text = messagePre[0];
+				preText = messagePre[0];
 			}
 			else
 			{
-				text = messagePre[selectNum[roomNum]];
+				preText = messagePre[selectNum[roomNum]];
 			}
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(preText))
 			{
 				Debug.Log("InitChatData OnConfirmBannerNotify PreMessage : getName");
-				text = string.Format(text, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
-				string[] array = text.Split('@');
-				while (array.Length > num)
+				preText = string.Format(preText, GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum));
+				string[] pres = preText.Split('@');
+				while (pres.Length > preCount)
 				{
-					chatManager.AddNotifyMessage(roomNum, array[num]);
-					num++;
+					chatManager.AddNotifyMessage(roomNum, pres[preCount]);
+					preCount++;
 				}
 			}
 		}
-		while (num2 > num3)
+		while (messageCount > i)
 		{
-			if (messageType != null && messageType[num3] == 1)
+			if (messageType != null && messageType[i] == 1)
 			{
-				chatManager.AddNotifyImageMessage(roomNum, message[num3]);
+				chatManager.AddNotifyImageMessage(roomNum, message[i]);
 			}
 			else
 			{
 				Debug.Log("InitChatData OnConfirmBannerNotify Message : getName");
-				chatManager.AddNotifyMessage(roomNum, string.Format(message[num3], GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum)));
+				chatManager.AddNotifyMessage(roomNum, string.Format(message[i], GameManager.Instance.getLastName(roomNum), GameManager.Instance.getFirstName(roomNum)));
 			}
-			num3++;
+			i++;
 		}
-		if (messageType != null && messageType[num3 - 1] == 1)
+		if (messageType != null && messageType[i - 1] == 1)
 		{
-			SetBadge(roomNum, num2 + num, "收到图片。     ");
+			SetBadge(roomNum, messageCount + preCount, "收到图片。     ");
 		}
 		else
 		{
-			SetBadge(roomNum, num2 + num, message[num3 - 1]);
+			SetBadge(roomNum, messageCount + preCount, message[i - 1]);
 		}
 		// The badge count is the number of pre-message bubbles plus the main messages.
-		GameManager.Instance.updateBadge(roomNum, num2 + num);
+		GameManager.Instance.updateBadge(roomNum, messageCount + preCount);
 		return true;
 	}
 
@@ -1971,7 +1971,7 @@ public class Messanger : MonoBehaviour
 					GameManager.Instance.se.TalkBalloonSE();
 					// The typing delay grows with text length. Example: 20 characters wait 1.5 s
 					// here, and 2.5 s at the 0.125 rate used for main messages.
-					writeWait = (float)pres[p].Length * 0.075f;
+					writeWait = pres[p].Length * 0.075f;
 					while (true)
 					{
 						writeWait -= Time.deltaTime;
@@ -1999,7 +1999,7 @@ public class Messanger : MonoBehaviour
 				string message = string.Format(messages[i], GameManager.Instance.getLastName(tempRoomNum), GameManager.Instance.getFirstName(tempRoomNum));
 				chatManager.AddMessage();
 				GameManager.Instance.se.TalkBalloonSE();
-				writeWait = (float)message.Length * 0.125f;
+				writeWait = message.Length * 0.125f;
 				while (true)
 				{
 					writeWait -= Time.deltaTime;
@@ -2028,7 +2028,6 @@ public class Messanger : MonoBehaviour
 		KeyBoardMode(false);
 		sendFlag = false;
 		blackBack.gameObject.SetActive(false);
-		yield break;
 	}
 
 	private IEnumerator EndReplyMessage()
@@ -2057,7 +2056,7 @@ public class Messanger : MonoBehaviour
 				{
 					chatManager.AddMessage();
 					GameManager.Instance.se.TalkBalloonSE();
-					writeWait = (float)pres[p].Length * 0.125f;
+					writeWait = pres[p].Length * 0.125f;
 					while (true)
 					{
 						writeWait -= Time.deltaTime;
@@ -2089,7 +2088,6 @@ public class Messanger : MonoBehaviour
 		KeyBoardMode(false);
 		yield return new WaitForSeconds(1.25f);
 		sendFlag = false;
-		yield break;
 	}
 
 	private void EndingCompleteConfirm()
