@@ -799,12 +799,12 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 
 	public bool OnBadEndingAnLock(int charaNum) {
 		//フラグの確認 BadEndingは4
-		int fl = endingAnLock[charaNum][3];
+		int fl = endingAnLock[charaNum][(int)Ending.d_endding];
 		if (fl == 0) {
 			//初回達成の時
 			endingCount++;
 			PlayerPrefs.SetInt("PlayerPrefsEndingCount", endingCount);
-			endingAnLock[charaNum][3] = 100;
+			endingAnLock[charaNum][(int)Ending.d_endding] = 100;
 			PlayerPrefsX.SetIntArray("PlayerPrefsEndingAnLock" + charaNum, endingAnLock[charaNum]);
 			PlayerPrefs.Save();
 			return true;
@@ -2048,8 +2048,7 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 		// Android.
 		filePath = Application.persistentDataPath + fileName;// と StreamingAssetsの下に用意したファイルとの名前を連結
 		if (!System.IO.File.Exists(filePath)) {
-			WWW www = null;
-			www = new WWW(Application.streamingAssetsPath + fileName);
+			WWW www = new WWW(Application.streamingAssetsPath + fileName);
 			yield return www;
 			System.IO.File.WriteAllBytes(filePath, www.bytes);
 		}
@@ -2093,8 +2092,6 @@ public class GameManager : SingletonMonoBehaviourFast<GameManager> {
 		// Adfurikun passes status, app ID and zone ID as an ArrayList. The reward is chosen by
 		// movieType, which the Play method set before the video.
 		int movieStatus = (int)vars[0];
-		string appID = (string)vars[1];
-		string zoneID = (string)vars[2];
 
 		//From MovieRewardResult Example.
 		switch ((AdfurikunMovieRewardUtility.ADF_MovieStatus)movieStatus) {
